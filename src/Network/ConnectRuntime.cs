@@ -2,7 +2,6 @@ using System;
 using BelveNex.Plugins.Runtime;
 using BelveNex.Plugins.Network.Activities.Network;
 using BelveNex.Plugins.Network.Actions;
-using BelveNex.Plugins.Network.Binders;
 using BelveNex.Plugins.Network.Binders.Network;
 using BelveNex.Plugins.Core;
 using BelveNex.Plugins.Network.Core;

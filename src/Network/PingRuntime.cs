@@ -3,7 +3,6 @@ using System.Text;
 using BelveNex.Plugins.Runtime;
 using BelveNex.Plugins.Core;
 using BelveNex.Plugins.Network.Activities.Network;
-using BelveNex.Plugins.Network.Binders;
 using BelveNex.Plugins.Network.Binders.Network;
 using BelveNex.Plugins.Network.Actions;
 using BelveNex.Resources.Plugins.Network;

@@ -3,7 +3,6 @@ using BelveNex.Plugins.Runtime;
 
 using BelveNex.Plugins.Network.Activities.SendIM;
 using BelveNex.Plugins.Network.Actions;
-using BelveNex.Plugins.Network.Binders;
 using BelveNex.Plugins.Network.Binders.SendIM;
 using BelveNex.Plugins.Network.Constructs;
 using BelveNex.Plugins.Core;

@@ -1,0 +1,11 @@
+namespace BelveNex.Plugins.Network.Actions
+{
+    /// <summary>
+    /// Error codes of the Ping activity.
+    /// </summary>
+    public enum PingError
+    {
+        InvalidHostName,
+        MachineConError
+    }
+}
