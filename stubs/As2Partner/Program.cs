@@ -143,7 +143,7 @@ namespace As2Partner
                 }
 
                 MultipartReport report = new MultipartReport("disposition-notification");
-                report.Add(new TextPart("plain") { Text = "The message " + message.Headers[HeaderId.MessageId] + " was received; disposition: " + disposition + "\r\n" });
+                report.Add(new TextPart("plain") { Text = "The message " + message.Headers[HeaderId.MessageId] + " was received; disposition: " + disposition });
                 MessageDispositionNotification mdn = new MessageDispositionNotification();
                 mdn.Fields.Add("Reporting-UA", "As2Partner stand-in");
                 mdn.Fields.Add("Original-Recipient", "rfc822; " + message.Headers["AS2-To"]);
