@@ -6,6 +6,7 @@ cd "$(dirname "$0")/.."
 export MONO_IOMAP=all
 need=""
 command -v mono >/dev/null || need="$need mono-complete"
+command -v openssl >/dev/null || need="$need openssl"
 if [ -n "$need" ]; then
   apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $need >/dev/null || exit 1
 fi
