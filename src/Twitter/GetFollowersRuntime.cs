@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using BelveNex.Plugins.Network.Activities.Twitter;
+using BelveNex.Plugins.Network.Actions;
 using BelveNex.Plugins.Network.Binders.Twitter;
 using BelveNex.Plugins.Runtime;
 using BelveNex.Resources.Plugins.Network;
@@ -20,7 +21,6 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
 
             Log(R.ActivityRunningTwitterGetFollowers, userDataset);
             
-            // Filled from the parameters, but not passed to the calls below.
             ulong userId = 0;
             var screenName = string.Empty;
             long cursor = -1;
@@ -42,7 +42,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
                 var tokens = CreateOAuthTokens(binder);
                 
                 // Gets follower IDs, then Lookup turns those IDs into full user records.
-                var followerResponse = Twitterizer.TwitterFriendship.FollowersIds(tokens);
+                var followerResponse = Twitterizer.TwitterFriendship.FollowersIds(tokens, new UsersIdsOptions { UserId = userId, ScreenName = screenName, Cursor = cursor });
                 
                 //after we call FollowersIds we have at most 100 FollowerIds... we then need to call the Lookup method to get the actual followers
                 var response = Twitterizer.TwitterUser.Lookup(tokens, new LookupUsersOptions { UserIds = new TwitterIdCollection(followerResponse.ResponseObject.ToList()) });

@@ -1,5 +1,6 @@
 using System;
 using BelveNex.Plugins.Network.Activities.Twitter;
+using BelveNex.Plugins.Network.Actions;
 using BelveNex.Plugins.Network.Binders.Twitter;
 using BelveNex.Plugins.Runtime;
 using BelveNex.Resources.Plugins.Network;

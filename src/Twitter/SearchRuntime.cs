@@ -1,7 +1,6 @@
 using BelveNex.Plugins.Network.Activities.Twitter;
 using BelveNex.Plugins.Network.Actions;
 using BelveNex.Plugins.Network.Binders.Twitter;
-using BelveNex.Plugins.Network.Data;
 using BelveNex.Plugins.Runtime;
 using BelveNex.Plugins.Types;
 using BelveNex.Resources.Plugins.Network;

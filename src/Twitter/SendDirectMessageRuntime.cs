@@ -4,7 +4,6 @@ using BelveNex.Plugins.Runtime;
 using BelveNex.Resources.Plugins.Network;
 using System;
 using Twitterizer;
-using Twitterizer.Entities;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography;
 using BelveNex.Plugins.Network.Actions;

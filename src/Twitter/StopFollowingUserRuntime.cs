@@ -5,7 +5,6 @@ using BelveNex.Plugins.Runtime;
 using BelveNex.Resources.Plugins.Network;
 using System;
 using Twitterizer;
-using Twitterizer.Entities;
 using BelveNex.Plugins.Network.Runtime;
 using BelveNex.Plugins;
 
