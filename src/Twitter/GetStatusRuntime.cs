@@ -52,8 +52,8 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
                 if (string.IsNullOrEmpty(id))
                 {
                     var collection = TwitterTimeline.UserTimeline(tokens);
-                    // When the timeline call fails or is empty, status keeps an unset Result, so
-                    // it does not count as Success here.
+                    // The timeline's result is handed on; an empty timeline leaves no status.
+                    status.Result = collection.Result;
                     if (collection.Result == RequestResult.Success && collection.ResponseObject.Count > 0)
                     {
                         status.ResponseObject = collection.ResponseObject[0];
@@ -96,7 +96,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
                             Log(R.ActivityStatusEmpty);  
                         }
                     }
-                    else
+                    else if (status.Result != RequestResult.Unauthorized && status.Result != RequestResult.FileNotFound)
                     {
                         throw new ActivityException(TwitterErrors.TwitterFailed, R.ErrorTwitterFailed);
                     }

@@ -149,9 +149,9 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
             {
                 var resultDataset = new DataSet(new[] { "Created", "ID", "Recipient", "Sender", "Text" });
 
-                if (tDirectMessage != null)
+                if (tDirectMessage != null && tDirectMessage.ResponseObject != null)
                 {
-                    // Only the response is checked for null; ResponseObject is passed on as it is.
+                    // A failed send has no message: the dataset keeps its columns and no rows.
                     AddDirectMessageMessage(tDirectMessage.ResponseObject, resultDataset);
                 }
 
