@@ -96,6 +96,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
                             Log(R.ActivityStatusEmpty);  
                         }
                     }
+                    // Access and not-found results go on to GetException below.
                     else if (status.Result != RequestResult.Unauthorized && status.Result != RequestResult.FileNotFound)
                     {
                         throw new ActivityException(TwitterErrors.TwitterFailed, R.ErrorTwitterFailed);
