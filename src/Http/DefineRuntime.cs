@@ -31,6 +31,8 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Http
             this.Log(R.ActivityRunningHTTPDefine, sessionName);
 
             var construct = this.GetHttpConstruct(binder);
+            construct.BaseUrl = binder.RBaseUrl;
+            construct.OAuthConstruct = binder.ROAuthConstruct;
 
             if (construct.AuthenticationType == AuthenticationType.OAuth20WebApp)
             {

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Automation;
 using BelveNex.Resources.Plugins.Network;
 using BelveNex.Plugins.Network.Actions;
-using BelveNex.Plugins.Network.Builders;
 using BelveNex.Plugins.Network.Constructs;
 using System.Data.Common;
 using System.Collections.Specialized;
@@ -10,11 +9,9 @@ using BelveNex.Plugins.Network.Data;
 using BelveNex.Plugins.Network.Binders.Http;
 using System.Security.Cryptography.X509Certificates;
 
-using BelveNex.Plugins.Compiler;
 using BelveNex.Plugins.Runtime;
-using BelveNex.Plugins.Utilities;
 using BelveNex.Utilities.v10;
-using BelveNex.Plugins.Network.Core.Http;
+using BelveNex.Plugins.Network.Http;
 
 namespace BelveNex.Plugins.Network.Runtime.Activities.Http
 {

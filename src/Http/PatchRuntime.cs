@@ -35,7 +35,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Http
                 {
                     if (!File.Exists(binder.Data))
                     {
-                        throw new ActivityException(HttpError.FileNotExisted, R.ErrorFileNotExist_f, binder.Data);
+                        throw new ActivityException(HttpError.ErrorFileNotExist, R.ErrorFileNotExist_f, binder.Data);
                     }
                 }
             }
