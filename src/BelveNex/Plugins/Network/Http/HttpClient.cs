@@ -302,7 +302,7 @@ namespace BelveNex.Plugins.Network.Http
             if (UsesCookieFile)
             {
                 IEnumerable<System.Net.Cookie> kept = (serverConstruct.OverwriteCookieFile ? cookies.GetCookies(request.RequestUri) : response.Cookies).Cast<System.Net.Cookie>();
-                IEnumerable<string> lines = kept.Select(k => k.Name + "=" + k.Value);
+                IEnumerable<string> lines = kept.GroupBy(k => k.Name).Select(g => g.Key + "=" + g.Last().Value);
                 if (serverConstruct.OverwriteCookieFile)
                     File.WriteAllLines(serverConstruct.CookieFile, lines);
                 else
