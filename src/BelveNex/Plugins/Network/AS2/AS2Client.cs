@@ -17,6 +17,7 @@ using Org.BouncyCastle.Asn1;
 using Org.BouncyCastle.Asn1.Cms;
 using Org.BouncyCastle.Security;
 using BcCertificate = Org.BouncyCastle.X509.X509Certificate;
+using Header = MimeKit.Header;
 
 namespace BelveNex.Plugins.Network.AS2
 {
