@@ -41,7 +41,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook
                 }
             }
 
-            if (binder.Provider == ConnectionType.Session)
+            if (binder.Provider == ConnectionType.BelveNexEngine)
             {
                 if (Action.Sessions[binder.SessionName] == null)
                 {
@@ -76,7 +76,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook
             // the step with that error code and its label.
             FacebookErrors ret = tok.DealWithAccessToken(userInput, this);
 
-            if (ret != FacebookErrors.OK)
+            if (ret != FacebookErrors.NoError)
             {
                 throw new ActivityException(ret, ret.GetLabel());
             }
@@ -118,7 +118,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook
                 binder.RFilter(binder.UserEmail, "UserEmail");
                 binder.RFilter(binder.UserPassword, "UserPassword");
                 // App ID and secret are required only when a non-default key is chosen.
-                if (binder.KeyType == KeyMode.NonDefault)
+                if (binder.KeyType == KeyMode.CustomKey)
                 {
                     binder.RFilter(binder.AppID, "AppID");
                     binder.RFilter(binder.AppSecret, "AppSecret");

@@ -2,16 +2,12 @@ using System;
 using System.Windows.Automation;
 using BelveNex.Resources.Plugins.Network;
 using BelveNex.Plugins.Network.Actions;
-using BelveNex.Plugins.Network.Builders;
 using BelveNex.Plugins.Network.Constructs;
 using BelveNex.Plugins.Network.Binders.Facebook;
 using System.Data.Common;
 using BelveNex.Plugins.Network.Activities.Facebook;
-using BelveNex.Plugins.Compiler;
 using BelveNex.Plugins.Runtime;
-using BelveNex.Plugins.Utilities;
 using BelveNex.Plugins.Types;
-using BelveNex.Plugins.VarSubstitution;
 using BelveNex.Plugins.Network.Core;
 
 namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook
@@ -43,7 +39,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook
             // leaves a session entry.
             FacebookErrors err = tokencontrol.DealWithAccessToken(accountinfo, this);
 
-            if (err != FacebookErrors.SUCCESS)
+            if (err != FacebookErrors.NoError)
             {
                 throw new ActivityException(err, err.GetLabel());
             }

@@ -3,16 +3,12 @@ using System.Collections.Generic;
 using System.Windows.Automation;
 using BelveNex.Resources.Plugins.Network;
 using BelveNex.Plugins.Network.Actions;
-using BelveNex.Plugins.Network.Builders;
 using BelveNex.Plugins.Network.Constructs;
 using BelveNex.Plugins.Network.Binders.Facebook;
 using System.Data.Common;
 using BelveNex.Plugins.Network.Activities.Facebook;
-using BelveNex.Plugins.Compiler;
 using BelveNex.Plugins.Runtime;
-using BelveNex.Plugins.Utilities;
 using BelveNex.Plugins.Types;
-using BelveNex.Plugins.VarSubstitution;
 using BelveNex.Plugins.Network.Core;
 
 namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook

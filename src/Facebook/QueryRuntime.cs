@@ -104,7 +104,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook
                 binder.RFilter(binder.UserEmail, "UserEmail");
                 binder.RFilter(binder.UserPassword, "UserPassword");
 
-                if (binder.KeyType == BelveNex.Plugins.Network.Actions.KeyMode.APP)
+                if (binder.KeyType == BelveNex.Plugins.Network.Actions.KeyMode.CustomKey)
                 {
                     binder.RFilter(binder.AppID, "AppID");
                     binder.RFilter(binder.AppSecret, "AppSecret");

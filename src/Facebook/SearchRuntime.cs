@@ -2,13 +2,9 @@ using System;
 using System.IO;
 using System.Windows.Automation;
 
-using BelveNex.Plugins.Compiler;
 using BelveNex.Plugins.Network.Actions;
-using BelveNex.Plugins.Network.Builders;
 using BelveNex.Plugins.Runtime;
 using BelveNex.Plugins.Types;
-using BelveNex.Plugins.Utilities;
-using BelveNex.Plugins.VarSubstitution;
 using BelveNex.Utilities.v10;
 using BelveNex.Plugins.Network.Binders.Facebook;
 using BelveNex.Plugins.Network.Core;
@@ -50,7 +46,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook
             }
 
             //if session
-            if (sbinder.Provider == ConnectionType.AMSession)
+            if (sbinder.Provider == ConnectionType.BelveNexEngine)
             {
                 //check if variable is null or not defined.
                 if (Action.Sessions[sbinder.SessionName] == null)
@@ -101,7 +97,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook
             // SUCCESS stops the activity with that error's label.
             FacebookErrors err = tokencontrol.DealWithAccessToken(accountinfo, this); 
 
-            if (err != FacebookErrors.SUCCESS)
+            if (err != FacebookErrors.NoError)
             {
                 throw new ActivityException(err, err.GetLabel());
             }

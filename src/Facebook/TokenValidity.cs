@@ -1,5 +1,6 @@
 using System;
 using BelveNex.Plugins;
+using BelveNex.Plugins.Runtime;
 using BelveNex.Plugins.Network.Actions;
 using BelveNex.Plugins.Network.Constructs;
 using BelveNex.Plugins.Network.Core;
@@ -65,7 +66,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook
             try
             {
                 var fbClient = new FacebookClient(token);
-                if (args.ProxyType == SlimProxyType.PLUGIN)
+                if (args.ProxyType == SlimProxyType.Custom)
                 {
                     // The proxy is applied only for the PLUGIN proxy type; other types leave the
                     // client on its default connection.

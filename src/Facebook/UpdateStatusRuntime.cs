@@ -2,13 +2,9 @@ using System;
 using System.IO;
 using System.Windows.Automation;
 
-using BelveNex.Plugins.Compiler;
 using BelveNex.Plugins.Network.Actions;
-using BelveNex.Plugins.Network.Builders;
 using BelveNex.Plugins.Runtime;
 using BelveNex.Plugins.Types;
-using BelveNex.Plugins.Utilities;
-using BelveNex.Plugins.VarSubstitution;
 using BelveNex.Utilities.v10;
 using BelveNex.Utilities.v10.Filter;
 using BelveNex.Plugins.Network.Binders.Facebook;
@@ -46,7 +42,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook
             }
 
             //if session
-            if (ubinder.Provider == ConnectionType.AMSession)
+            if (ubinder.Provider == ConnectionType.BelveNexEngine)
             {
                 //check if variable is null or not defined.
                 if (Action.Sessions[ubinder.SessionName] == null)
@@ -76,7 +72,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook
             // than SUCCESS stops the activity.
             FacebookErrors err = tokencontrol.DealWithAccessToken(accountinfo, this);
 
-            if (err != FacebookErrors.SUCCESS)
+            if (err != FacebookErrors.NoError)
             {
                 throw new ActivityException(err, err.GetLabel());
             }

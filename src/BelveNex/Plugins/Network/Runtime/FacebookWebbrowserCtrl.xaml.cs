@@ -85,7 +85,7 @@ namespace BelveNex.Plugins.Network.Runtime
             // The factory only applies to calls made through construct._fbClient. The proxy port
             // is parsed on each request, so a non-numeric ProxyPort throws only when a request is
             // made.
-            if (construct.ProxyType == SlimProxyType.Using)
+            if (construct.ProxyType == SlimProxyType.Custom)
                 construct._fbClient.HttpWebRequestFactory = (uri) =>
                 {
                     HttpWebRequestWrapper wrapper = new HttpWebRequestWrapper((HttpWebRequest)WebRequest.Create(uri));
@@ -237,7 +237,7 @@ namespace BelveNex.Plugins.Network.Runtime
                 // initialize facebook client and fetch email from result
                 FacebookClient client = new FacebookClient(construct.OAuthRslt.AccessToken);
 
-                if (construct.ProxyType == SlimProxyType.Using)
+                if (construct.ProxyType == SlimProxyType.Custom)
                 {
                     FacebookSystemProperties.SetProxy(client, construct);
                 }
