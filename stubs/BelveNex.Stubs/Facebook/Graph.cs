@@ -60,7 +60,7 @@ namespace Facebook
             if (parts[0] == "fql")
                 return Data(Fql(Arg("q")));
             Dictionary<string, object> target = Find(parts[0]);
-            return parts.Length == 1 ? target : Data(Connection(target, parts[1]));
+            return parts.Length == 1 ? Fields(target) : Data(Connection(target, parts[1]));
         }
 
         private object Post(string[] parts)
@@ -109,14 +109,14 @@ namespace Facebook
         {
             if (name == "friends")
                 return ((target.ContainsKey("friends") ? (IEnumerable)target["friends"] : null) ?? new object[0])
-                    .Cast<object>().Select(id => (object)Find(Convert.ToString(id)));
+                    .Cast<object>().Select(id => Fields(Find(Convert.ToString(id))));
             if (name == "insights")
                 return ((target.ContainsKey("insights") ? (IEnumerable)target["insights"] : null) ?? new object[0])
                     .Cast<Dictionary<string, object>>().Where(m => Arg("period") == null || Text(m, "period") == Arg("period"));
             string type = name == "feed" ? "post" : name == "albums" ? "album" : name == "photos" ? "photo" : null;
             if (type == null)
                 throw new FacebookApiException("(#100) Unknown connection " + name);
-            return All(type).Where(o => Text(o, "parent") == Text(target, "id"));
+            return All(type).Where(o => Text(o, "parent") == Text(target, "id")).Select(Fields);
         }
 
         /// <summary>Objects of a type whose field (q against "field", default name) holds the text, near a center, at a place, in a time span.</summary>
@@ -141,7 +141,7 @@ namespace Facebook
                 found = found.Where(o => Time(Text(o, "created_time")) <= Time(Arg("until")));
             if (!string.IsNullOrEmpty(Arg("limit")))
                 found = found.Take(int.Parse(Arg("limit"), CultureInfo.InvariantCulture));
-            return found;
+            return found.Select(Fields);
         }
 
         /// <summary>SELECT cols FROM table [WHERE col = value [AND ...]]; a user's uid (else table_id) is its id, me() the caller.</summary>
@@ -177,6 +177,12 @@ namespace Facebook
         private IEnumerable<Dictionary<string, object>> All(string type)
         {
             return objects.Values.OfType<Dictionary<string, object>>().Where(o => Text(o, "type") == type).ToList();
+        }
+
+        /// <summary>An object as an answer gives it: its fields, without its connections (lists).</summary>
+        private static object Fields(Dictionary<string, object> o)
+        {
+            return o.Where(f => !(f.Value is IEnumerable) || f.Value is string).ToDictionary(f => f.Key, f => f.Value);
         }
 
         private Dictionary<string, object> Find(string id)
