@@ -72,7 +72,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook
             userInput.AnalyticsDataSet = binder.AnalyticsDataSet;
             Progress = 30;
 
-            // The token has to be valid before the analytics call; any result other than OK stops
+            // The token has to be valid before the analytics call; any result other than NoError stops
             // the step with that error code and its label.
             FacebookErrors ret = tok.DealWithAccessToken(userInput, this);
 

@@ -94,7 +94,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook
             Progress = 30;
 
             // The token must be valid or extended before the search runs; any result other than
-            // SUCCESS stops the activity with that error's label.
+            // NoError stops the activity with that error's label.
             FacebookErrors err = tokencontrol.DealWithAccessToken(accountinfo, this); 
 
             if (err != FacebookErrors.NoError)

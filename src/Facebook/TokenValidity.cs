@@ -68,7 +68,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook
                 var fbClient = new FacebookClient(token);
                 if (args.ProxyType == SlimProxyType.Custom)
                 {
-                    // The proxy is applied only for the PLUGIN proxy type; other types leave the
+                    // The proxy is applied only for the Custom proxy type; other types leave the
                     // client on its default connection.
                     FacebookSystemProperties.SetProxy(fbClient, args);
                 }

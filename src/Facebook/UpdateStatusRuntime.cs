@@ -69,7 +69,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook
             accountinfo.Message = ubinder.Message;
             Progress = 30;
             // The token is checked after the message is set and before posting; any result other
-            // than SUCCESS stops the activity.
+            // than NoError stops the activity.
             FacebookErrors err = tokencontrol.DealWithAccessToken(accountinfo, this);
 
             if (err != FacebookErrors.NoError)
