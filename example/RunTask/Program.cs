@@ -37,6 +37,11 @@ namespace RunTask
                 Console.WriteLine("Error {0}: {1}", e.Code, e.Message);
                 exitCode = 1;
             }
+            catch (Exception e)
+            {
+                Console.WriteLine("Error: {0}", e.Message);
+                exitCode = 1;
+            }
 
             foreach (var variable in runtime.Variables)
                 Console.WriteLine("{0} = {1}", variable.Key, variable.Value);
