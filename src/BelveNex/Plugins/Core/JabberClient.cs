@@ -77,7 +77,10 @@ namespace BelveNex.Plugins.Core
                 Write(string.Format("<message to='{0}' type='chat'><body>{1}</body></message>",
                     SecurityElement.Escape(message.To), SecurityElement.Escape(message.Message ?? string.Empty)));
 
-                // The server handles the message before it answers the close with its own.
+                // The server handles stanzas in turn, and may drop those still waiting when the
+                // stream closes: the answer to a ping tells that the message was handled.
+                Write("<iq type='get' id='ping'><ping xmlns='urn:xmpp:ping'/></iq>");
+                Read("<iq[^>]*/>|<iq.*?</iq>");
                 Write("</stream:stream>");
                 Read("</stream:stream>");
             }
