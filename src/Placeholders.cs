@@ -1,3 +1,2 @@
 // TEMPORARY: namespaces that later areas fill; delete once Network and SendIM land.
 namespace BelveNex.Plugins.Core { internal class PlaceholderCore { } }
-namespace BelveNex.Plugins.Network.Binders.Network { internal class PlaceholderBinders { } }

@@ -2,7 +2,6 @@ using System;
 using BelveNex.Plugins.Runtime;
 using BelveNex.Plugins.Network.Actions;
 using BelveNex.Plugins.Types;
-using BelveNex.Plugins.Network.Binders.Facebook;
 using BelveNex.Plugins.Network.Core;
 using BelveNex.Plugins.Network.Constructs;
 using BelveNex.Plugins.Network.Activities.DDE;

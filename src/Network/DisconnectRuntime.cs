@@ -3,6 +3,7 @@ using System.Runtime;
 using BelveNex.Plugins.Runtime;
 using BelveNex.Plugins.Core;
 using BelveNex.Plugins.Network.Activities.Network;
+using BelveNex.Plugins.Network.Actions;
 using BelveNex.Plugins.Network.Binders.Network;
 using BelveNex.Plugins.Network.Core;
 using BelveNex.Plugins.Network.Constructs;

@@ -1,0 +1,11 @@
+namespace BelveNex.Plugins.Network.Actions
+{
+    /// <summary>
+    /// Error codes of the DDE activities.
+    /// </summary>
+    public enum DDEErrors
+    {
+        DDEFailedRequest,
+        DDEFailedPoke
+    }
+}
