@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using BelveNex.Plugins.Network.Actions;
 using BelveNex.Plugins.Runtime;
@@ -52,6 +53,21 @@ namespace Tests
                 new Task().Run("<DDE.Poke APPLICATION='NoApp' TOPIC='T' ITEM='A1' DATA='1' TIMEOUT='5' />"));
             Assert.Equal(DDEErrors.DDEFailedPoke, poke.Code);
             Assert.Contains("0x400A", poke.Message);
+        }
+
+        [Fact]
+        public void RequestGivesUpWhenTheServerDoesNotAnswerInTime()
+        {
+            // Reading a named pipe with no writer blocks, as a hung server would.
+            string item = Path.Combine(Server("Calc", "Sheet4"), "Slow");
+            Process.Start("mkfifo", item).WaitForExit();
+            Stopwatch watch = Stopwatch.StartNew();
+            ActivityException e = Assert.Throws<ActivityException>(() =>
+                new Task().Run("<DDE.Request APPLICATION='Calc' TOPIC='Sheet4' ITEM='Slow' TIMEOUT='1' RESULT='v' />"));
+            Assert.Contains("0x4002", e.Message);
+            Assert.InRange(watch.ElapsedMilliseconds, 900, 5000);
+            // Opening the pipe for writing lets the stand-in's reader finish.
+            new FileStream(item, FileMode.Open, FileAccess.Write).Dispose();
         }
     }
 }
