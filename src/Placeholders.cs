@@ -1,2 +1,0 @@
-// TEMPORARY: namespaces that later areas fill; delete once Network and SendIM land.
-namespace BelveNex.Plugins.Network.Binders.Network { internal class PlaceholderBinders { } }
