@@ -28,7 +28,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Http
             PatchBinder binder = args.Binder as PatchBinder;
 
             // A file-type payload is checked before any request is built, so a missing file fails
-            // early with FileNotExisted.
+            // early with ErrorFileNotExist.
             if (!string.IsNullOrEmpty(binder.RData))
             {
                 if (binder.Type == PatchType.File)

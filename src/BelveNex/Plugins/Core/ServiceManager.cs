@@ -21,17 +21,17 @@ namespace BelveNex.Plugins.Core
         /// <summary>The client that sends the message through the service.</summary>
         public MessageClient GetClient()
         {
-            return new JabberClient(message, Server(serviceType, null), Port(serviceType));
+            return new JabberClient(message, Server(serviceType), Port(serviceType));
         }
 
         /// <summary>
-        /// The server that the setting JABBER_SERVER names, else the account's domain (null when
-        /// neither is known).
+        /// The server that the setting JABBER_SERVER names; null when it is not set (the client
+        /// then connects to the account's domain).
         /// </summary>
-        public static string Server(ServiceType serviceType, string domain)
+        public static string Server(ServiceType serviceType)
         {
             string server = Environment.GetEnvironmentVariable("JABBER_SERVER");
-            return string.IsNullOrEmpty(server) ? domain : server;
+            return string.IsNullOrEmpty(server) ? null : server;
         }
 
         /// <summary>The port that the setting JABBER_PORT names, else 5222.</summary>

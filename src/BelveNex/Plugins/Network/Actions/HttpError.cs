@@ -7,7 +7,6 @@ namespace BelveNex.Plugins.Network.Actions
     {
         ErrorFileAlreadyExist,
         ErrorFileNotExist,
-        FileNotExisted = ErrorFileNotExist,
         TIMEOUT_EXCEEDED,
         BAD_PROXY_SETTINGS,
         COULD_NOT_CONNECT,

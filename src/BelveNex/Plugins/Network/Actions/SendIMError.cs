@@ -6,7 +6,6 @@ namespace BelveNex.Plugins.Network.Actions
     public enum SendIMError
     {
         SendMsgError,
-        PortBlocked,
-        InvalidDelay
+        PortBlocked
     }
 }

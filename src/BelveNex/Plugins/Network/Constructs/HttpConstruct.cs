@@ -59,7 +59,7 @@ namespace BelveNex.Plugins.Network.Constructs
         /// <summary>The file that receives the body; empty for none.</summary>
         public string OutputFile { get; set; }
 
-        /// <summary>The address a session puts before each step's URL.</summary>
+        /// <summary>The address that a session puts before the URL of a Patch step using it.</summary>
         public string BaseUrl { get; set; }
 
         public OAuthConstruct OAuthConstruct { get; set; }

@@ -1,7 +1,6 @@
 using System.Globalization;
 using BelveNex.Plugins.Network.Actions;
 using BelveNex.Plugins.Runtime;
-using BelveNex.Resources.Plugins.Network;
 
 namespace BelveNex.Plugins.Network.Binders.SendIM
 {
@@ -44,16 +43,7 @@ namespace BelveNex.Plugins.Network.Binders.SendIM
             get
             {
                 string value = Evaluate(Delay);
-                if (string.IsNullOrEmpty(value))
-                {
-                    return 0;
-                }
-                int seconds;
-                if (!int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out seconds) || seconds < 0)
-                {
-                    throw new ActivityException(SendIMError.InvalidDelay, R.ErrorSendIMInvalidDelay_f, value);
-                }
-                return seconds;
+                return string.IsNullOrEmpty(value) ? 0 : int.Parse(value, CultureInfo.InvariantCulture);
             }
         }
     }

@@ -18,7 +18,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.SendIM
         /// </summary>
         public static void CheckServicePort(ServiceType serviceType)
         {
-            string server = ServiceManager.Server(serviceType, null);
+            string server = ServiceManager.Server(serviceType);
             int port = ServiceManager.Port(serviceType);
             if (string.IsNullOrEmpty(server))
             {
