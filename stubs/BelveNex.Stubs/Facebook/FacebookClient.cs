@@ -68,14 +68,14 @@ namespace Facebook
             NameValueCollection values = HttpUtility.ParseQueryString(part.TrimStart('#', '?'));
             if (values["access_token"] == null && values["error"] == null)
                 return false;
-            result = new FacebookOAuthResult(values["access_token"], values["error_description"] ?? values["error"]);
+            result = new FacebookOAuthResult(values["access_token"]);
             return true;
         }
 
         private object Call(bool post, string path, object parameters)
         {
-            // The web request is made through the factory as for a real call, so its proxy
-            // settings are applied; the answer comes from the store.
+            // The factory is called as for a real call (a bad proxy setting fails here), but the
+            // request is never sent: the answer comes from the store.
             if (HttpWebRequestFactory != null)
                 HttpWebRequestFactory(new Uri(GraphAddress + path.TrimStart('/')));
             return Graph.Call(post, AccessToken, path, Parameters(parameters));

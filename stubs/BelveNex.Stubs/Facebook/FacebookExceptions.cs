@@ -9,10 +9,4 @@ namespace Facebook
     {
         public FacebookApiException(string message) : base(message) { }
     }
-
-    /// <summary>The graph service refused the access token.</summary>
-    public class FacebookOAuthException : FacebookApiException
-    {
-        public FacebookOAuthException(string message) : base(message) { }
-    }
 }

@@ -2,12 +2,10 @@
 // registry): a file sent with a graph call.
 namespace Facebook
 {
-    /// <summary>A file's bytes, name and content type, as a parameter of a Post.</summary>
+    /// <summary>A file's bytes and name, as a parameter of a Post.</summary>
     public class FacebookMediaObject
     {
         private byte[] value;
-
-        public string ContentType { get; set; }
 
         public string FileName { get; set; }
 

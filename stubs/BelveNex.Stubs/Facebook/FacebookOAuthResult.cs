@@ -5,15 +5,12 @@ namespace Facebook
     /// <summary>What a sign-in callback address carried: a token, or an error.</summary>
     public class FacebookOAuthResult
     {
-        internal FacebookOAuthResult(string accessToken, string errorDescription)
+        internal FacebookOAuthResult(string accessToken)
         {
             AccessToken = accessToken;
-            ErrorDescription = errorDescription;
         }
 
         public string AccessToken { get; private set; }
-
-        public string ErrorDescription { get; private set; }
 
         public bool IsSuccess
         {

@@ -26,11 +26,6 @@ namespace Facebook
             get { return fields.Keys; }
         }
 
-        public bool ContainsKey(string name)
-        {
-            return fields.ContainsKey(name);
-        }
-
         public override bool TryGetMember(GetMemberBinder binder, out object result)
         {
             result = this[binder.Name];

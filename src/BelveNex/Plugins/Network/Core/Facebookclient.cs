@@ -47,7 +47,7 @@ namespace BelveNex.Plugins.Network.Core
             DataSet ds = new DataSet(new[] { "FileName", "PhotoID", "AlbumID" });
             foreach (string file in args.FileList ?? new List<string>())
             {
-                FacebookMediaObject media = new FacebookMediaObject { FileName = Path.GetFileName(file), ContentType = ContentType(file) };
+                FacebookMediaObject media = new FacebookMediaObject { FileName = Path.GetFileName(file) };
                 media.SetValue(File.ReadAllBytes(file));
                 JsonObject photo = Call(() => client.Post(target + "/photos", new { message = args.Comment, source = media }));
                 ds.Rows.Add(ds.CreateRow(file, photo["id"], target == "me" ? string.Empty : target));
@@ -200,19 +200,6 @@ namespace BelveNex.Plugins.Network.Core
             if (array != null)
                 return string.Join(",", array.Select(ToText));
             return Convert.ToString(value, CultureInfo.InvariantCulture);
-        }
-
-        private static string ContentType(string file)
-        {
-            switch (Path.GetExtension(file).ToLowerInvariant())
-            {
-                case ".jpg":
-                case ".jpeg": return "image/jpeg";
-                case ".png": return "image/png";
-                case ".gif": return "image/gif";
-                case ".bmp": return "image/bmp";
-                default: return "application/octet-stream";
-            }
         }
     }
 }
