@@ -150,13 +150,18 @@ namespace Tests
         }
 
         [Fact]
-        public void TamperedMessageIsNotVerified()
+        public void TamperedOrUnsignedMessageIsNotVerified()
         {
             new Task().Run(Create("t.msg", "tamper-1@me", false, true).Replace(" RECEIPT='true'", " CONTENTTYPE='text/plain' DATAENCODING='SevenBit' RECEIPT='false'"));
             File.WriteAllText(f["t.msg"], File.ReadAllText(f["t.msg"]).Replace("invoice 4711", "invoice 4712"));
             Task task = new Task().Run(Decode(f["t.msg"], "t.txt", "partner", "me.crt"));
             Assert.Equal("False", task["ok"]);
             Assert.Equal(new object[] { "Signature", 2 }, new[] { task.Runtime.Datasets["e"].Rows[0][0], task.Runtime.Datasets["e"].Rows[0][2] });
+
+            new Task().Run(Create("n.msg", "unsigned-1@me", false, false));
+            task = new Task().Run(Decode(f["n.msg"], "n.txt", "partner", "me.crt"));
+            Assert.Equal("False", task["ok"]);
+            Assert.Equal(4, task.Runtime.Datasets["e"].Rows[0][2]);
         }
 
         [Fact]

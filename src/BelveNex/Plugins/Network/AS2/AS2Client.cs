@@ -234,6 +234,8 @@ namespace BelveNex.Plugins.Network.AS2
                     Check(signed.Verify(context), UseEmbeddedCertificates ? null : trusted, VerifyMessageDigest, result.Errors);
                     entity = signed[0];
                 }
+                else if (MessageVerifyingCertificates.Count > 0)
+                    result.Errors.Add(new ErrorData("Signature", R.ErrorAS2NotSigned, 4, R.ErrorAS2NotSigned));
             }
             MimePart part = entity as MimePart;
             if (part != null)

@@ -14,7 +14,7 @@ namespace BelveNex.Resources.Plugins.Network
         public static string ErrorAS2DecryptionFailed = "The message could not be decrypted.";
         public static string ErrorAS2SignatureInvalid = "The signature does not match the content.";
         public static string ErrorAS2SignerUnknown = "The signer's certificate is not one of the trusted certificates.";
-        public static string ErrorAS2NotSigned = "The receipt is not signed.";
+        public static string ErrorAS2NotSigned = "The message or receipt is not signed.";
         public static string ErrorAS2NotReceipt = "The file is not a receipt (MDN).";
         public static string ErrorAS2ReceiptDisposition = "The partner reports a problem with the message.";
     }
