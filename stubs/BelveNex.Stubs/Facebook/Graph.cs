@@ -113,10 +113,7 @@ namespace Facebook
             if (name == "insights")
                 return ((target.ContainsKey("insights") ? (IEnumerable)target["insights"] : null) ?? new object[0])
                     .Cast<Dictionary<string, object>>().Where(m => Arg("period") == null || Text(m, "period") == Arg("period"));
-            string type = name == "feed" ? "post" : name == "albums" ? "album" : name == "photos" ? "photo" : null;
-            if (type == null)
-                throw new FacebookApiException("(#100) Unknown connection " + name);
-            return All(type).Where(o => Text(o, "parent") == Text(target, "id")).Select(Fields);
+            throw new FacebookApiException("(#100) Unknown connection " + name);
         }
 
         /// <summary>Objects of a type whose field (q against "field", default name) holds the text, near a center, at a place, in a time span.</summary>
