@@ -149,9 +149,9 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
             {
                 var resultDataset = new DataSet(new[] { "Created", "ID", "Recipient", "Sender", "Text" });
 
-                if (tDirectMessage != null && tDirectMessage.ResponseObject != null)
+                if (tDirectMessage != null)
                 {
-                    // A failed send has no message: the dataset keeps its columns and no rows.
+                    // Only the response is checked for null; ResponseObject is passed on as it is.
                     AddDirectMessageMessage(tDirectMessage.ResponseObject, resultDataset);
                 }
 

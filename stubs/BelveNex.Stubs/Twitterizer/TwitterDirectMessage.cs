@@ -19,14 +19,17 @@ namespace Twitterizer
 
         public string Text { get; set; }
 
-        /// <summary>Sends a message to the user (screen name or ID); FileNotFound for an unknown user.</summary>
+        /// <summary>
+        /// Sends a message to the user (screen name or ID); FileNotFound for an unknown user. A
+        /// failed send answers an empty message, which the runtime's dataset takes as it is.
+        /// </summary>
         public static TwitterResponse<TwitterDirectMessage> Send(OAuthTokens tokens, string user, string text)
         {
-            return TwitterStore.Call<TwitterDirectMessage>(tokens, null, (store, me) =>
+            return TwitterStore.Call(tokens, new TwitterDirectMessage(), (store, me) =>
             {
                 UserRecord to = store.Find(user);
                 if (to == null)
-                    return TwitterStore.Answer<TwitterDirectMessage>(RequestResult.FileNotFound, null);
+                    return TwitterStore.Answer(RequestResult.FileNotFound, new TwitterDirectMessage());
                 return TwitterStore.Answer(RequestResult.Success, store.ToMessage(store.Add(store.DirectMessages, me.Id, to.Id, text)));
             });
         }
