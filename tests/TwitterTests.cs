@@ -162,6 +162,8 @@ namespace Tests
             Assert.Equal(TwitterErrors.AccessDenied, Error("<Twitter.UpdateStatus ACCESSTOKEN='nobody' MESSAGE='x' />"));
             Assert.Equal(TwitterErrors.AccessDenied, Error("<Twitter.GetStatus ACCESSTOKEN='nobody' VARIABLE='v' />"));
             Assert.Equal(TwitterErrors.AccessDenied, Error("<Twitter.GetFriends ACCESSTOKEN='nobody' DATASET='f' />"));
+            Assert.Equal(TwitterErrors.AccessDenied, Error("<Twitter.DeleteStatus ACCESSTOKEN='nobody' VARIABLE='v' />"));
+            Assert.Equal(TwitterErrors.AccessDenied, Error("<Twitter.Search ACCESSTOKEN='nobody' QUERY='x' DATASET='s' />"));
         }
 
         [Fact]

@@ -46,6 +46,8 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
                 if (string.IsNullOrEmpty(id))
                 {
                     statusResponse = Twitterizer.TwitterTimeline.UserTimeline(tokens);
+                    // The timeline's result is handed on, so a refused token reaches GetException.
+                    response.Result = statusResponse.Result;
                     if (statusResponse.Result == Twitterizer.RequestResult.Success && statusResponse.ResponseObject.Count > 0)
                     {
                         // Index 0 is taken as the newest status on the timeline.

@@ -269,6 +269,9 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
                     var args_err = new ErrorArgs();
                     GetException(response.Result, args_err);
                 }
+                // A failed search (a refused token) skips both branches above; its result goes to
+                // GetException too.
+                GetException(response.Result, new ErrorArgs());
             }
             catch (BelveNexException)
             {
