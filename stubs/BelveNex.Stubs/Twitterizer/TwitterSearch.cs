@@ -30,13 +30,10 @@ namespace Twitterizer
                 {
                     statuses = found.Select(s => new
                     {
-                        metadata = new { result_type = "recent", iso_language_code = s.User.Language ?? "en" },
                         created_at = s.Post.Created.ToString("ddd MMM dd HH:mm:ss '+0000' yyyy", CultureInfo.InvariantCulture),
                         id = s.Post.Id,
-                        id_str = s.Post.Id.ToString(CultureInfo.InvariantCulture),
                         text = s.Post.Text,
                         source = (string)null,
-                        in_reply_to_status_id = (string)null,
                         in_reply_to_user_id = (string)null,
                         user = new { id = s.User.Id, name = s.User.Name, screen_name = s.User.ScreenName }
                     })
