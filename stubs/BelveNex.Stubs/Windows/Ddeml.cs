@@ -22,7 +22,6 @@ namespace BelveNex.Stubs.Windows
 
         public const int DMLERR_DATAACKTIMEOUT = 0x4002;
         public const int DMLERR_EXECACKTIMEOUT = 0x4005;
-        public const int DMLERR_INVALIDPARAMETER = 0x4006;
         public const int DMLERR_NOTPROCESSED = 0x4009;
         public const int DMLERR_NO_CONV_ESTABLISHED = 0x400A;
         public const int DMLERR_POKEACKTIMEOUT = 0x400B;
@@ -70,11 +69,7 @@ namespace BelveNex.Stubs.Windows
             string folder;
             lock (conversations)
             {
-                if (!conversations.TryGetValue(conversation, out folder))
-                {
-                    lastError = DMLERR_INVALIDPARAMETER;
-                    return null;
-                }
+                folder = conversations[conversation];
             }
             Task<byte[]> server = Task.Run(() => Serve(folder, item, data, type));
             if (!server.Wait(timeout))

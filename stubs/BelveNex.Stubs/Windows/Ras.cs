@@ -44,8 +44,8 @@ namespace BelveNex.Stubs.Windows
         }
 
         /// <summary>
-        /// Dials a phonebook entry, or the phone number when no entry is given (a number also
-        /// overrides the entry's). Returns 0 with the new connection's handle, or the error code.
+        /// Dials a phonebook entry, or the phone number when no entry is given. Returns 0 with the
+        /// new connection's handle, or the error code.
         /// </summary>
         public static int RasDial(string entryName, string phoneNumber, string userName, string password, out IntPtr connection)
         {
@@ -66,8 +66,7 @@ namespace BelveNex.Stubs.Windows
                         if (name == null && string.Equals(section, entryName, StringComparison.OrdinalIgnoreCase))
                             name = section;
                     }
-                    else if (name != null && section == name && string.IsNullOrEmpty(phoneNumber)
-                        && line.StartsWith("PhoneNumber=", StringComparison.OrdinalIgnoreCase))
+                    else if (name != null && section == name && line.StartsWith("PhoneNumber=", StringComparison.OrdinalIgnoreCase))
                     {
                         phoneNumber = line.Substring("PhoneNumber=".Length).Trim();
                     }
