@@ -7,6 +7,8 @@ using System.Threading;
 using BelveNex.Plugins.Network.Actions;
 using BelveNex.Plugins.Runtime;
 using BelveNex.Stubs;
+using MimeKit;
+using Org.BouncyCastle.Cms;
 using Xunit;
 
 namespace Tests
@@ -114,6 +116,12 @@ namespace Tests
             Assert.Contains("Message-ID: <create-1@me>", text);
             Assert.Contains("enveloped-data", text);
             Assert.DoesNotContain("invoice 4711", text);
+
+            new Task().Run(Create("rc2.msg", "create-2@me", true, true).Replace("'AES' KEYBITS='256'", "'RC2' KEYBITS='128'"));
+            MemoryStream der = new MemoryStream();
+            ((MimePart)MimeEntity.Load(f["rc2.msg"])).Content.DecodeTo(der);
+            Assert.Equal("1.2.840.113549.3.2", new CmsEnvelopedData(der.ToArray()).EncryptionAlgOid);
+            Assert.Equal("True", new Task().Run(Decode(f["rc2.msg"], "rc2.txt", "partner", "me.crt"))["ok"]);
         }
 
         [Fact]

@@ -25,7 +25,8 @@ namespace Tests
                 '200': { 'id': '200', 'type': 'page', 'name': 'Oslo Coffee', 'insights': [
                     { 'name': 'page_fans', 'period': 'lifetime', 'values': [ { 'value': 1200 }, { 'value': 1250 } ] },
                     { 'name': 'page_storytellers', 'period': 'week', 'values': [ { 'value': 40 } ] },
-                    { 'name': 'page_impressions_unique', 'period': 'week', 'values': [ { 'value': 800 } ] } ] },
+                    { 'name': 'page_impressions_unique', 'period': 'week', 'values': [ { 'value': 800 } ] },
+                    { 'name': 'page_engaged_users', 'period': 'day', 'values': [ { 'value': 30 } ] } ] },
                 '201': { 'id': '201', 'type': 'page', 'name': 'Rome Pizza' } } }").Replace('\'', '"'));
             StoreToken("ann@example.com", "tok-ann");
         }
@@ -108,6 +109,13 @@ namespace Tests
             Assert.Equal("800", task["reach"]);
             Assert.Equal("5", task["vir"]);
             Assert.Equal(2, task.Runtime.Datasets["stats"].Rows.Count);
+
+            // A second run on one session reports only what the graph answered to it.
+            task = new Task().Run("<Facebook.CreateSession " + Account + "PAGEID='200' SESSIONNAME='fb' />"
+                + "<Facebook.Analytics " + Session + "TIMEPERIOD='week' VIRALITYVAR='vir' />"
+                + "<Facebook.Analytics " + Session + "TIMEPERIOD='day' PEOPLETALKINGABOUTVAR='talk2' VIRALITYVAR='vir2' ENGAGEDUSERSVAR='eng2' />");
+            Assert.Equal("5", task["vir"]);
+            Assert.Equal(new[] { "", "", "30" }, new[] { task["talk2"], task["vir2"], task["eng2"] });
         }
 
         [Fact]

@@ -100,6 +100,7 @@ namespace As2Partner
             byte[] body = Write(receipt, (name, value) =>
             {
                 if (name.Equals("Content-Type", StringComparison.OrdinalIgnoreCase)) request.ContentType = value;
+                else if (name.Equals("Date", StringComparison.OrdinalIgnoreCase) && DateUtils.TryParse(value, out DateTimeOffset date)) request.Date = date.UtcDateTime;
                 else if (!WebHeaderCollection.IsRestricted(name)) request.Headers[name] = value;
             });
             using (Stream stream = request.GetRequestStream())
@@ -123,7 +124,7 @@ namespace As2Partner
                 {
                     try
                     {
-                        content = encrypted.Decrypt(context);
+                        content = Org.BouncyCastle.Utilities.Properties.WithThreadProperty(Org.BouncyCastle.Utilities.Properties.CmsAllowLenientRsaPkcs1, "true", () => encrypted.Decrypt(context));
                     }
                     catch (Exception)
                     {

@@ -87,7 +87,7 @@ namespace BelveNex.Plugins.Network.AS2
                     if (EncryptionCertificates.Count == 0)
                         throw new InvalidOperationException(R.ErrorAS2NoEncryptCertificate);
                     EncryptionAlgorithm algorithm = Algorithm(message.EncryptionAlgorithm, message.EncryptionBitsInKey);
-                    context.Enable(algorithm);
+                    context.EnableOnly(algorithm);
                     CmsRecipientCollection recipients = new CmsRecipientCollection();
                     foreach (Encrypt encrypt in EncryptionCertificates)
                     {
@@ -186,6 +186,8 @@ namespace BelveNex.Plugins.Network.AS2
         public MessageDataset DecodeMessage(string messageFile, string dataFile)
         {
             MimeEntity entity = MimeEntity.Load(messageFile);
+            if (entity.Headers.Count == 0)
+                throw new FormatException(R.ErrorAS2NoHeaders);
             MessageDataset result = new MessageDataset();
             result.Errors = new List<ErrorData>();
             result.AS2From = entity.Headers["AS2-From"];
@@ -219,7 +221,8 @@ namespace BelveNex.Plugins.Network.AS2
                     result.EncryptionEnabled = true;
                     try
                     {
-                        entity = encrypted.Decrypt(context);
+                        // RC2 keys have no fixed size, so BouncyCastle unwraps them only when leniency is allowed.
+                        entity = Org.BouncyCastle.Utilities.Properties.WithThreadProperty(Org.BouncyCastle.Utilities.Properties.CmsAllowLenientRsaPkcs1, "true", () => encrypted.Decrypt(context));
                     }
                     catch (Exception e)
                     {

@@ -24,6 +24,13 @@ namespace BelveNex.Plugins.Network.AS2
             keys.Add(new KeyValuePair<X509Certificate, AsymmetricKeyParameter>(certificate, key));
         }
 
+        /// <summary>Encrypts with this algorithm alone, not the strongest one the context would prefer.</summary>
+        public void EnableOnly(EncryptionAlgorithm algorithm)
+        {
+            Enable(algorithm);
+            EncryptionAlgorithmRank = new[] { algorithm };
+        }
+
         protected override AsymmetricKeyParameter GetPrivateKey(ISelector<X509Certificate> selector)
         {
             foreach (KeyValuePair<X509Certificate, AsymmetricKeyParameter> pair in keys)

@@ -117,6 +117,8 @@ namespace BelveNex.Plugins.Network.Core
             Dictionary<string, object> parameters = new Dictionary<string, object>();
             if (!string.IsNullOrWhiteSpace(args.TimePeriod))
                 parameters["period"] = args.TimePeriod.Trim();
+            // A session's construct still holds the last call's figures: this call reports only its own.
+            args.TotalLikes = args.FriendsFans = args.PeopleTalkingAbout = args.WeeklyTotalReach = args.EngagedUsers = args.Virality = null;
             string[] wanted = (args.Metric ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(m => m.Trim()).ToArray();
 
             DataSet result = new DataSet(new[] { "Metric", "Period", "Value", "EndTime" });

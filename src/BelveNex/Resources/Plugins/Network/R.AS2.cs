@@ -15,6 +15,7 @@ namespace BelveNex.Resources.Plugins.Network
         public static string ErrorAS2SignatureInvalid = "The signature does not match the content.";
         public static string ErrorAS2SignerUnknown = "The signer's certificate is not one of the trusted certificates.";
         public static string ErrorAS2NotSigned = "The message or receipt is not signed.";
+        public static string ErrorAS2NoHeaders = "Failed to parse entity headers: the file holds none.";
         public static string ErrorAS2NotReceipt = "The file is not a receipt (MDN).";
         public static string ErrorAS2ReceiptDisposition = "The partner reports a problem with the message.";
     }
