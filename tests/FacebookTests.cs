@@ -124,6 +124,9 @@ namespace Tests
             StoreToken("ann@example.com", "tok-unknown");
             ActivityException e = Assert.Throws<ActivityException>(() => Run(""));
             Assert.Equal(FacebookErrors.OAuthExceptionExpiredError, e.Code);
+            // AUTOEXTENDTOKEN opens the sign-in window to extend it, which mono can't load.
+            Exception extend = Record.Exception(() => new Task().Run("<Facebook.CreateSession " + Account + "SESSIONNAME='fb' AUTOEXTENDTOKEN='true' />"));
+            Assert.Contains("PresentationFramework", extend.Message);
         }
 
         [Fact]

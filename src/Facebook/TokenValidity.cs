@@ -56,8 +56,8 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook
         }
 
         /// <summary>
-        /// Any exception from the client, including a bad proxy or a network failure, is reported
-        /// as an expired token, not as its real cause.
+        /// A token the graph refuses is an expired token (extended when asked); any other failure,
+        /// such as a bad proxy or the network, is a failed request.
         /// </summary>
         private FacebookErrors TestTokenRenew(FBConstruct args, string token, IContext context)
         {
@@ -92,9 +92,17 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook
                 return FacebookErrors.NoError;
 
             }
+            catch (FacebookOAuthException)
+            {
+                if (args.bAutoExtendToken)
+                {
+                    return AutoExtendToken(args, context);
+                }
+                return FacebookErrors.OAuthExceptionExpiredError;
+            }
             catch
             {
-                return FacebookErrors.OAuthExceptionExpiredError;
+                return FacebookErrors.FacebookFailed;
             }
 
 
@@ -139,12 +147,14 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook
             #region window with texbox
             else
             {
-                var form = new FacebookWebbrowserForm(appReg, context);
-                if (appReg.ErrorReturn != FacebookErrors.NoError)
+                using (var form = new FacebookWebbrowserForm(appReg, context))
                 {
-                    throw new ActivityException(FacebookErrors.FacebookFailed, BelveNex.Resources.Plugins.Network.R.ErrorFacebookFailed);
+                    if (appReg.ErrorReturn != FacebookErrors.NoError)
+                    {
+                        throw new ActivityException(FacebookErrors.FacebookFailed, BelveNex.Resources.Plugins.Network.R.ErrorFacebookFailed);
+                    }
+                    form.ShowDialog();
                 }
-                form.ShowDialog();
             }
             #endregion
             return appReg.ErrorReturn;
@@ -184,8 +194,10 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook
             #region Window with texbox
             else
             {
-                var form = new FacebookWebbrowserForm(appReg, context);
-                form.ShowDialog();
+                using (var form = new FacebookWebbrowserForm(appReg, context))
+                {
+                    form.ShowDialog();
+                }
             }
             #endregion
 

@@ -9,4 +9,10 @@ namespace Facebook
     {
         public FacebookApiException(string message) : base(message) { }
     }
+
+    /// <summary>The graph service refused the access token (expired or not valid).</summary>
+    public class FacebookOAuthException : FacebookApiException
+    {
+        public FacebookOAuthException(string message) : base(message) { }
+    }
 }

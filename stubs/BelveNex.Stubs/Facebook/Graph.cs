@@ -30,7 +30,7 @@ namespace Facebook
             objects = Section(root, "objects");
             object userId;
             if (string.IsNullOrEmpty(token) || !Section(root, "tokens").TryGetValue(token, out userId))
-                throw new FacebookApiException("(#190) Invalid OAuth access token.");
+                throw new FacebookOAuthException("(#190) Invalid OAuth access token.");
             me = Find(Convert.ToString(userId));
         }
 

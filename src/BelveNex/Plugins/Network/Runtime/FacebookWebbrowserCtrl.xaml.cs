@@ -26,6 +26,7 @@ namespace BelveNex.Plugins.Network.Runtime
         dynamic parameters;
         IContext context;
         private bool bAutomationComplete = false;
+        private bool bCredentialsTyped = false;
 
         /// <summary>
         /// Facebook login webbrowser constructor
@@ -295,10 +296,12 @@ namespace BelveNex.Plugins.Network.Runtime
                     // the append branch above.
                     string lines = string.Format("{0},{1},{2}", fb_result.email, construct.AppID, token_encrypt, System.Environment.NewLine);
                     Directory.CreateDirectory(FacebookSystemProperties.UserAcctDirectory());
-                    StreamWriter sw = new StreamWriter(FacebookSystemProperties.UserAcctFilePath());
-                    sw.WriteLine(lines);
-                    sw.Flush();
-                    sw.Close();
+                    using (StreamWriter sw = new StreamWriter(FacebookSystemProperties.UserAcctFilePath()))
+                    {
+                        sw.WriteLine(lines);
+                        sw.Flush();
+                        sw.Close();
+                    }
                 }
             }
             catch (Exception)
@@ -331,6 +334,10 @@ namespace BelveNex.Plugins.Network.Runtime
                     return;
                 }
 
+                // The stored credentials go only to a page of the sign-in address's own host.
+                if (e.Uri == null || !string.Equals(e.Uri.Host, construct.login_url.Host, StringComparison.OrdinalIgnoreCase))
+                    return;
+
                 AutomationElement ParentElement = AutomationElement.FromHandle(fb_webbrowser.Handle);
 
                 AutomationElementCollection eleAllTextboxes = FindByMultipleConditions(ParentElement, ControlType.Edit);
@@ -338,11 +345,17 @@ namespace BelveNex.Plugins.Network.Runtime
                 string uid = construct.UserEmail;
                 string pwd = construct.UserPassword;
 
+                // The credentials are typed and submitted once: a login page that comes back
+                // after that (a refused password) is left to the user.
+                if (bCredentialsTyped && eleAllTextboxes.Count != 0)
+                    return;
+
                 // hotmail login are a bit inconsistent, thus assuming that these are the textboxes...
                 if (eleAllTextboxes.Count == 1)
                 {
                     ValuePattern pattern = eleAllTextboxes[0].GetCurrentPattern(ValuePattern.Pattern) as ValuePattern;
                     pattern.SetValue(pwd);
+                    bCredentialsTyped = true;
                 }
                 else if (eleAllTextboxes.Count == 2)
                 {
@@ -351,6 +364,7 @@ namespace BelveNex.Plugins.Network.Runtime
 
                     ValuePattern pattern1 = eleAllTextboxes[1].GetCurrentPattern(ValuePattern.Pattern) as ValuePattern;
                     pattern1.SetValue(pwd);
+                    bCredentialsTyped = true;
                 }
 
                 // assume last button as the 'accept' button for license's sake
