@@ -69,13 +69,17 @@ namespace Tests
         public void PutSendsFileAndPatchSendsDataWithCredentials()
         {
             File.WriteAllText(F("put.txt"), "put body");
-            Task task = new Task().Run("<Http.Put URL='" + server.Url + "p' TYPE='fromFile' DATA='" + F("put.txt") + "' RESULTVARIABLE='r' />"
+            Task task = new Task();
+            task.Runtime.Variables["f"] = F("put.txt");
+            task.Run("<Http.Put URL='" + server.Url + "p' TYPE='fromFile' DATA='%f%' RESULTVARIABLE='r' />"
                 + "<Http.Patch URL='" + server.Url + "x' DATA='%r%' AUTHENTICATION='Basic' USERNAME='u' PASSWORD='p' />");
             Assert.Equal("PUT /p", task["r"]);
             Assert.Equal("put body", server.Requests[0].Body);
             Assert.Equal("PATCH", server.Last.Method);
             Assert.Equal("PUT /p", server.Last.Body);
             Assert.Equal("Basic dTpw", server.Last.Headers["Authorization"]);
+            task.Run("<Http.Patch URL='" + server.Url + "y' TYPE='File' DATA='%f%' />");
+            Assert.Equal("put body", server.Last.Body);
         }
 
         [Theory]

@@ -33,9 +33,9 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Http
             {
                 if (binder.Type == PatchType.File)
                 {
-                    if (!File.Exists(binder.Data))
+                    if (!File.Exists(binder.RData))
                     {
-                        throw new ActivityException(HttpError.ErrorFileNotExist, R.ErrorFileNotExist_f, binder.Data);
+                        throw new ActivityException(HttpError.ErrorFileNotExist, R.ErrorFileNotExist_f, binder.RData);
                     }
                 }
             }

@@ -29,14 +29,13 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Http
         {
             PutBinder binder = args.Binder as PutBinder;
 
-            // The emptiness test uses RData but the existence test uses Data, so both must refer
-            // to the same path for a fromFile put.
+            // The existence test checks the evaluated path, the one that is sent.
             if (!String.IsNullOrEmpty(binder.RData))
             {
                 // Only fromFile needs a local file; other put types send RData as the body itself.
-                if (binder.Type == PutType.fromFile && !System.IO.File.Exists(binder.Data))
+                if (binder.Type == PutType.fromFile && !System.IO.File.Exists(binder.RData))
                 {
-                    throw new ActivityException(HttpError.ErrorFileNotExist, R.ErrorFileNotExist_f, binder.Data);
+                    throw new ActivityException(HttpError.ErrorFileNotExist, R.ErrorFileNotExist_f, binder.RData);
                 }
             }
 
