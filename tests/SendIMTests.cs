@@ -32,6 +32,14 @@ namespace Tests
         }
 
         [Fact]
+        public void AbortDuringTheSendEndsInAbort()
+        {
+            Task task = new Task();
+            task.Runtime.IsAborting = true;
+            Assert.Throws<AmAbortException>(() => task.Run(string.Format(Step, "alicepass", "x", "false").Replace("DELAY='0'", "DELAY='5'")));
+        }
+
+        [Fact]
         public void ClosedPortFailsTheCheckBeforeSignInElseTheSend()
         {
             string port = Environment.GetEnvironmentVariable("JABBER_PORT");

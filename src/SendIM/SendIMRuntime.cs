@@ -42,14 +42,18 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.SendIM
                 ServiceManager ServManager = new ServiceManager(binder.ServiceType, userInput);
                 MessageClient msgClient = ServManager.GetClient();
 
-                // Any send failure, aborts included, is wrapped as SendMsgError carrying the
-                // original message.
+                // Aborts and the product's own errors pass through as they are; any other send
+                // failure is wrapped as SendMsgError carrying the original message.
                 try
                 {
                     ThreadExecution.Execute(() =>
                     {
                         msgClient.SendMessage();
                     }, this);
+                }
+                catch (BelveNexException)
+                {
+                    throw;
                 }
                 catch (Exception ex)
                 {
