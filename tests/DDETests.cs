@@ -42,7 +42,7 @@ namespace Tests
         }
 
         [Fact]
-        public void MissingServerFailsRequestAndPokeWithTheDDEError()
+        public void MissingServerFailsRequestPokeAndExecuteWithTheDDEError()
         {
             ActivityException request = Assert.Throws<ActivityException>(() =>
                 new Task().Run("<DDE.Request APPLICATION='NoApp' TOPIC='T' ITEM='A1' TIMEOUT='5' RESULT='v' />"));
@@ -53,6 +53,11 @@ namespace Tests
                 new Task().Run("<DDE.Poke APPLICATION='NoApp' TOPIC='T' ITEM='A1' DATA='1' TIMEOUT='5' />"));
             Assert.Equal(DDEErrors.DDEFailedPoke, poke.Code);
             Assert.Contains("0x400A", poke.Message);
+
+            ActivityException execute = Assert.Throws<ActivityException>(() =>
+                new Task().Run("<DDE.Execute APPLICATION='NoApp' TOPIC='T' COMMAND='[RUN(1)]' TIMEOUT='5' />"));
+            Assert.Equal(DDEErrors.DDEFailedExecute, execute.Code);
+            Assert.Contains("0x400A", execute.Message);
         }
 
         [Fact]

@@ -50,8 +50,10 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.DDE
             {
                 throw;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                // Any other failure, a bad Timeout or a failed DDE call, fails the step.
+                throw new ActivityException(DDEErrors.DDEFailedExecute, Resources.Plugins.Network.R.ErrorDDEFailed_f, ex);
             }
         }
     }

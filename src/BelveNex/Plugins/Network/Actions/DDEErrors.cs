@@ -6,6 +6,7 @@ namespace BelveNex.Plugins.Network.Actions
     public enum DDEErrors
     {
         DDEFailedRequest,
-        DDEFailedPoke
+        DDEFailedPoke,
+        DDEFailedExecute
     }
 }
