@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using BelveNex.Stubs;
@@ -40,10 +41,12 @@ namespace Tests
         }
 
         [Fact]
-        public void UnknownEntryIsRedialledLoggedAndNotConnected()
+        public void UnknownEntryIsRedialledLoggedAndFails()
         {
-            Task task = new Task().Run("<Network.Connect CONNTYPE='Entry' ENTRY='Nowhere' BREDIALSETTING='true'"
-                + " REDIALFREQ='1' REDIALTIME='1' WAITTYPE='Milliseconds' />");
+            Task task = new Task();
+            Exception e = Assert.ThrowsAny<Exception>(() => task.Run("<Network.Connect CONNTYPE='Entry' ENTRY='Nowhere' BREDIALSETTING='true'"
+                + " REDIALFREQ='1' REDIALTIME='1' WAITTYPE='Milliseconds' />"));
+            Assert.Contains("error 623", e.Message);
             Assert.Equal(2, task.Log.Count(l => l.Contains("error 623")));
             Assert.DoesNotContain(Open(), c => c.Contains("Nowhere"));
         }

@@ -48,8 +48,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Network
 
             Progress = 30;
 
-            // Abort and BelveNex exceptions are rethrown unchanged; any other exception is caught
-            // here and the step then goes on to report progress 90.
+            // Every exception is rethrown, so a failed dial ends the step with an error.
             try
             {
                 ThreadExecution.Execute(() =>
@@ -66,7 +65,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Network
             { throw; }
             catch (Exception)
             {
-                ErrorArgs eventArgs = new ErrorArgs();
+                throw;
             }
 
             Progress = 90;
