@@ -149,6 +149,18 @@ namespace Tests
         }
 
         [Fact]
+        public void FriendsAndFollowersOverAHundredAreAllListed()
+        {
+            string users = string.Concat(Enumerable.Range(3, 101).Select(i => ",{\"Id\":" + i + ",\"ScreenName\":\"u" + i + "\"}"));
+            string follows = string.Join(",", Enumerable.Range(3, 101).Select(i => "{\"FollowerId\":" + i + ",\"FriendId\":2},{\"FollowerId\":2,\"FriendId\":" + i + "}"));
+            File.WriteAllText(Path.Combine(StubsData.Folder("twitter"), "store.json"), "{\"Users\":["
+                + "{\"Id\":2,\"ScreenName\":\"bob\",\"AccessToken\":\"tok-b\"}" + users + "],\"Friendships\":[" + follows + "]}");
+            Task task = Run("<Twitter.GetFriends " + Bob + " DATASET='friends' /><Twitter.GetFollowers " + Bob + " DATASET='followers' />");
+            Assert.Equal(101, task.Runtime.Datasets["friends"].Rows.Count);
+            Assert.Equal(101, task.Runtime.Datasets["followers"].Rows.Count);
+        }
+
+        [Fact]
         public void SearchMatchesTheText()
         {
             Task task = Posted("I like cheese", "I like bread", "<Twitter.Search " + Bob + " QUERY='CHEESE like' DATASET='s' />");
@@ -164,6 +176,9 @@ namespace Tests
             Assert.Equal(TwitterErrors.AccessDenied, Error("<Twitter.GetFriends ACCESSTOKEN='nobody' DATASET='f' />"));
             Assert.Equal(TwitterErrors.AccessDenied, Error("<Twitter.DeleteStatus ACCESSTOKEN='nobody' VARIABLE='v' />"));
             Assert.Equal(TwitterErrors.AccessDenied, Error("<Twitter.Search ACCESSTOKEN='nobody' QUERY='x' DATASET='s' />"));
+            Assert.Equal(TwitterErrors.AccessDenied, Error("<Twitter.GetFollowers ACCESSTOKEN='nobody' DATASET='f' />"));
+            Assert.Equal(TwitterErrors.AccessDenied, Error("<Twitter.GetDirectMessages ACCESSTOKEN='nobody' DATASET='d' />"));
+            Assert.Equal(TwitterErrors.AccessDenied, Error("<Twitter.SendDirectMessage ACCESSTOKEN='nobody' USER='bob' MESSAGE='x' DATASET='d' />"));
         }
 
         [Fact]

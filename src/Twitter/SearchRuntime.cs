@@ -178,8 +178,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
             DateTime until = DateTime.MinValue;
             string resultType = string.Empty;
 
-            // This local progress value is never written back to the activity Progress.
-            int progress = 30;
+            Progress = 30;
             try
             {
                 foreach (var parameter in binder.NameValueCollection)
@@ -227,7 +226,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
 
                 var response = TwitterSearch.Search(tokens, query, options);
                 // Any failure while parsing or filling the dataset is turned into the error for
-                // the response Result; a Success Result there reports nothing.
+                // the response Result; with a Success Result the failure itself fails the step.
                 try
                 {
                     var js = new JavaScriptSerializer();
@@ -235,7 +234,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
                     {
                         var rslt = js.Deserialize<SearcyQueryRslt>(response.Content);
 
-                        progress = 60;
+                        Progress = 60;
 
                         if (response != null && !string.IsNullOrEmpty(rDataset))
                         {
@@ -246,7 +245,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
                             if (!string.IsNullOrEmpty(response.Content) && rslt!=null)
                             {
                                 // Throws if statuses or a user entry is missing; the inner catch
-                                // absorbs that.
+                                // passes that on.
                                 foreach (var s in rslt.statuses)
                                     ds.Rows.Add(ds.CreateRow(s.created_at, s.user.id, s.user.screen_name, s.in_reply_to_user_id, s.source, s.text));
                             }
@@ -268,6 +267,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
                 {
                     var args_err = new ErrorArgs();
                     GetException(response.Result, args_err);
+                    throw;
                 }
                 // A failed search (a refused token) skips both branches above; its result goes to
                 // GetException too.
@@ -281,7 +281,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
             {
                 throw new ActivityException(TwitterErrors.TwitterFailed, string.Format(R.ErrorTwitterFailed_f, ex.Message));
             }
-            progress = 90;
+            Progress = 90;
         }
     }
 }

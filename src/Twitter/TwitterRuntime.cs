@@ -24,7 +24,8 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
             if (binder.ProxyType == Actions.SlimProxyType.Custom)
             {
                 int port;
-                proxy = new WebProxy(binder.ProxyServer, int.TryParse(binder.ProxyPort, out port));
+                int.TryParse(binder.ProxyPort, out port);
+                proxy = new WebProxy(binder.ProxyServer, port);
                 // Proxy credentials are attached only when both user and password are non-empty;
                 // one alone is ignored.
                 if (!string.IsNullOrEmpty(binder.ProxyUser) && !string.IsNullOrEmpty(binder.ProxyPassword))
@@ -124,9 +125,9 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
                 // Columns line up by position with the values in AddDirectMessageMessage.
                 var resultDataset = new DataSet(new[] { "Created", "ID", "Recipient", "Sender", "Text" });
 
-                // An empty collection logs the empty result but still creates a dataset with
-                // headers only.
-                if (tDirectMessageCollection != null && tDirectMessageCollection.ResponseObject.Count > 0)
+                // An empty collection or a failed request (no collection) logs the empty result
+                // but still creates a dataset with headers only.
+                if (tDirectMessageCollection != null && tDirectMessageCollection.ResponseObject != null && tDirectMessageCollection.ResponseObject.Count > 0)
                 {
                     foreach (Twitterizer.TwitterDirectMessage message in tDirectMessageCollection.ResponseObject)
                     {
@@ -149,9 +150,9 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
             {
                 var resultDataset = new DataSet(new[] { "Created", "ID", "Recipient", "Sender", "Text" });
 
-                if (tDirectMessage != null)
+                // A failed request has no message, so its dataset stays empty.
+                if (tDirectMessage != null && tDirectMessage.ResponseObject != null)
                 {
-                    // Only the response is checked for null; ResponseObject is passed on as it is.
                     AddDirectMessageMessage(tDirectMessage.ResponseObject, resultDataset);
                 }
 

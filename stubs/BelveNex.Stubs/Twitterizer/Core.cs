@@ -26,7 +26,8 @@ namespace Twitterizer
     {
         Success,
         FileNotFound,
-        Unauthorized
+        Unauthorized,
+        BadRequest
     }
 
     /// <summary>A call's answer: its result, the object it returned and the answer's text.</summary>

@@ -20,8 +20,7 @@ namespace Twitterizer
         public string Text { get; set; }
 
         /// <summary>
-        /// Sends a message to the user (screen name or ID); FileNotFound for an unknown user. A
-        /// failed send answers an empty message, which the runtime's dataset takes as it is.
+        /// Sends a message to the user (screen name or ID); FileNotFound for an unknown user.
         /// </summary>
         public static TwitterResponse<TwitterDirectMessage> Send(OAuthTokens tokens, string user, string text)
         {

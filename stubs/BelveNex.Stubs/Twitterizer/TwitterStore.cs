@@ -69,7 +69,7 @@ namespace Twitterizer
             get { return Path.Combine(StubsData.Folder("twitter"), "store.json"); }
         }
 
-        /// <summary>Runs a call as the account the tokens name; an unknown token answers Unauthorized with the empty value.</summary>
+        /// <summary>Runs a call as the account the tokens name; an unknown token answers Unauthorized.</summary>
         internal static TwitterResponse<T> Call<T>(OAuthTokens tokens, T empty, Func<TwitterStore, UserRecord, TwitterResponse<T>> call)
         {
             TwitterStore store = File.Exists(FilePath)
@@ -79,9 +79,10 @@ namespace Twitterizer
             return me == null ? Answer(RequestResult.Unauthorized, empty) : call(store, me);
         }
 
+        /// <summary>A call's answer; a failed call answers no object, as the service's client does.</summary>
         internal static TwitterResponse<T> Answer<T>(RequestResult result, T value)
         {
-            return new TwitterResponse<T> { Result = result, ResponseObject = value };
+            return new TwitterResponse<T> { Result = result, ResponseObject = result == RequestResult.Success ? value : default(T) };
         }
 
         internal static TCollection Fill<TCollection, T>(IEnumerable<T> items) where TCollection : List<T>, new()

@@ -40,10 +40,10 @@ namespace Twitterizer
 
         public string ProfileImageLocation { get; set; }
 
-        /// <summary>The users with the IDs, each with its newest status; unknown IDs are left out.</summary>
+        /// <summary>The users with the IDs, each with its newest status; unknown IDs are left out; over 100 IDs is a bad request.</summary>
         public static TwitterResponse<TwitterUserCollection> Lookup(OAuthTokens tokens, LookupUsersOptions options)
         {
-            return TwitterStore.Call(tokens, new TwitterUserCollection(), (store, me) => TwitterStore.Answer(RequestResult.Success,
+            return TwitterStore.Call(tokens, new TwitterUserCollection(), (store, me) => TwitterStore.Answer(options.UserIds.Count > 100 ? RequestResult.BadRequest : RequestResult.Success,
                 TwitterStore.Fill<TwitterUserCollection, TwitterUser>(options.UserIds.Select(store.Find).Where(u => u != null).Select(u => store.ToUser(u, true)))));
         }
     }
