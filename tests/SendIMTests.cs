@@ -36,7 +36,7 @@ namespace Tests
         {
             Task task = new Task();
             // The abort comes once the client has signed in and waits out the delay.
-            new System.Threading.Thread(() => { System.Threading.Thread.Sleep(1500); task.Runtime.IsAborting = true; }).Start();
+            new System.Threading.Thread(() => { System.Threading.Thread.Sleep(2500); task.Runtime.IsAborting = true; }).Start();
             Assert.Throws<AmAbortException>(() => task.Run(string.Format(Step, "alicepass", "x", "false").Replace("DELAY='0'", "DELAY='5'")));
         }
 
