@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using BelveNex.Plugins.Network.Activities.Twitter;
 using BelveNex.Plugins.Network.Actions;
@@ -45,18 +44,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
                 // Gets follower IDs, then Lookup turns those IDs into full user records.
                 var followerResponse = Twitterizer.TwitterFriendship.FollowersIds(tokens, new UsersIdsOptions { UserId = userId, ScreenName = screenName, Cursor = cursor });
                 
-                // A failed call answers no IDs. Lookup takes at most 100 IDs a call, so they are
-                // looked up 100 at a time and the users joined into one response.
-                var ids = followerResponse.ResponseObject == null ? new List<decimal>() : followerResponse.ResponseObject.ToList();
-                var response = Twitterizer.TwitterUser.Lookup(tokens, new LookupUsersOptions { UserIds = new TwitterIdCollection(ids.Take(100)) });
-                for (int i = 100; i < ids.Count && response.Result == RequestResult.Success; i += 100)
-                {
-                    var more = Twitterizer.TwitterUser.Lookup(tokens, new LookupUsersOptions { UserIds = new TwitterIdCollection(ids.Skip(i).Take(100)) });
-                    if (more.Result == RequestResult.Success)
-                        response.ResponseObject.AddRange(more.ResponseObject);
-                    else
-                        response = more;
-                }
+                var response = LookupUsers(tokens, followerResponse);
 
                 Progress = 60;
                 // A successful response with no users gives a dataset with only an ID column; a

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using BelveNex.Plugins.Network.Activities.Twitter;
 using BelveNex.Plugins.Network.Actions;
@@ -44,18 +43,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
 
                 // Gets friend IDs, then Lookup turns those IDs into full user records.
                 var friendResponse = Twitterizer.TwitterFriendship.FriendsIds(tokens, new UsersIdsOptions { UserId = userId, ScreenName = screenName, Cursor = cursor });
-                // A failed call answers no IDs. Lookup takes at most 100 IDs a call, so they are
-                // looked up 100 at a time and the users joined into one response.
-                var ids = friendResponse.ResponseObject == null ? new List<decimal>() : friendResponse.ResponseObject.ToList();
-                var response = Twitterizer.TwitterUser.Lookup(tokens, new LookupUsersOptions { UserIds = new TwitterIdCollection(ids.Take(100)) });
-                for (int i = 100; i < ids.Count && response.Result == RequestResult.Success; i += 100)
-                {
-                    var more = Twitterizer.TwitterUser.Lookup(tokens, new LookupUsersOptions { UserIds = new TwitterIdCollection(ids.Skip(i).Take(100)) });
-                    if (more.Result == RequestResult.Success)
-                        response.ResponseObject.AddRange(more.ResponseObject);
-                    else
-                        response = more;
-                }
+                var response = LookupUsers(tokens, friendResponse);
 
                 Progress = 60;
 

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using BelveNex.Plugins.Network.Actions;
 using BelveNex.Plugins.Network.Binders.Twitter;
@@ -57,6 +59,25 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
             tokens.EnableSSL = binder.bEnableSsl;
 
             return tokens;
+        }
+        /// <summary>
+        /// Turns an IDs answer into the users' records. Lookup takes at most 100 IDs a call, so
+        /// they are looked up 100 at a time and joined into one response; a failed IDs call
+        /// answers no IDs.
+        /// </summary>
+        protected Twitterizer.TwitterResponse<Twitterizer.TwitterUserCollection> LookupUsers(Twitterizer.OAuthTokens tokens, Twitterizer.TwitterResponse<Twitterizer.TwitterIdCollection> idsResponse)
+        {
+            var ids = idsResponse.ResponseObject == null ? new List<decimal>() : idsResponse.ResponseObject.ToList();
+            var response = Twitterizer.TwitterUser.Lookup(tokens, new Twitterizer.LookupUsersOptions { UserIds = new Twitterizer.TwitterIdCollection(ids.Take(100)) });
+            for (int i = 100; i < ids.Count && response.Result == Twitterizer.RequestResult.Success; i += 100)
+            {
+                var more = Twitterizer.TwitterUser.Lookup(tokens, new Twitterizer.LookupUsersOptions { UserIds = new Twitterizer.TwitterIdCollection(ids.Skip(i).Take(100)) });
+                if (more.Result == Twitterizer.RequestResult.Success)
+                    response.ResponseObject.AddRange(more.ResponseObject);
+                else
+                    response = more;
+            }
+            return response;
         }
         //**************************************************************************
         protected void CreateStatusDataset(string datasetName, Twitterizer.TwitterResponse<Twitterizer.TwitterStatus> tStatus)
