@@ -24,11 +24,11 @@ namespace Twitterizer
         /// </summary>
         public static TwitterResponse<TwitterDirectMessage> Send(OAuthTokens tokens, string user, string text)
         {
-            return TwitterStore.Call(tokens, new TwitterDirectMessage(), (store, me) =>
+            return TwitterStore.Call(tokens, (store, me) =>
             {
                 UserRecord to = store.Find(user);
                 if (to == null)
-                    return TwitterStore.Answer(RequestResult.FileNotFound, new TwitterDirectMessage());
+                    return TwitterStore.Answer<TwitterDirectMessage>(RequestResult.FileNotFound, null);
                 return TwitterStore.Answer(RequestResult.Success, store.ToMessage(store.Add(store.DirectMessages, me.Id, to.Id, text)));
             });
         }
@@ -47,7 +47,7 @@ namespace Twitterizer
 
         private static TwitterResponse<TwitterDirectMessageCollection> List(OAuthTokens tokens, TimelineOptions options, bool sent)
         {
-            return TwitterStore.Call(tokens, new TwitterDirectMessageCollection(), (store, me) => TwitterStore.Answer(RequestResult.Success,
+            return TwitterStore.Call(tokens, (store, me) => TwitterStore.Answer(RequestResult.Success,
                 TwitterStore.Fill<TwitterDirectMessageCollection, TwitterDirectMessage>(
                     TwitterStore.Page(store.DirectMessages.Where(p => (sent ? p.UserId : p.RecipientId) == me.Id), options).Select(store.ToMessage))));
         }

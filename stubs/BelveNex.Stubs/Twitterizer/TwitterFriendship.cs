@@ -37,7 +37,7 @@ namespace Twitterizer
 
         private static TwitterResponse<TwitterUser> Change(OAuthTokens tokens, string user, Action<TwitterStore, UserRecord, UserRecord> change)
         {
-            return TwitterStore.Call<TwitterUser>(tokens, null, (store, me) =>
+            return TwitterStore.Call(tokens, (store, me) =>
             {
                 UserRecord friend = store.Find(user);
                 if (friend == null)
@@ -50,12 +50,11 @@ namespace Twitterizer
 
         private static TwitterResponse<TwitterIdCollection> Ids(OAuthTokens tokens, UsersIdsOptions options, bool friends)
         {
-            TwitterIdCollection none = new TwitterIdCollection(new decimal[0]);
-            return TwitterStore.Call(tokens, none, (store, me) =>
+            return TwitterStore.Call(tokens, (store, me) =>
             {
                 UserRecord whose = store.Whose(me, options.UserId, options.ScreenName);
                 if (whose == null)
-                    return TwitterStore.Answer(RequestResult.FileNotFound, none);
+                    return TwitterStore.Answer<TwitterIdCollection>(RequestResult.FileNotFound, null);
                 return TwitterStore.Answer(RequestResult.Success, new TwitterIdCollection(store.Friendships
                     .Where(f => (friends ? f.FollowerId : f.FriendId) == whose.Id)
                     .Select(f => (decimal)(friends ? f.FriendId : f.FollowerId))

@@ -12,7 +12,7 @@ namespace Twitterizer
         /// <summary>The statuses, newest first, that hold every word of the query (any case).</summary>
         public static TwitterResponse<TwitterStatusCollection> Search(OAuthTokens tokens, string query, SearchOptions options)
         {
-            return TwitterStore.Call(tokens, new TwitterStatusCollection(), (store, me) =>
+            return TwitterStore.Call(tokens, (store, me) =>
             {
                 string[] words = (query ?? string.Empty).Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
                 var found = store.Statuses

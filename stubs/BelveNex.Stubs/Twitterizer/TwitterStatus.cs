@@ -32,19 +32,19 @@ namespace Twitterizer
         /// <summary>Posts a status for the account.</summary>
         public static TwitterResponse<TwitterStatus> Update(OAuthTokens tokens, string text)
         {
-            return TwitterStore.Call<TwitterStatus>(tokens, null, (store, me) => store.Answer(store.Add(store.Statuses, me.Id, 0, text)));
+            return TwitterStore.Call(tokens, (store, me) => store.Answer(store.Add(store.Statuses, me.Id, 0, text)));
         }
 
         /// <summary>The status with the ID; FileNotFound when there is none.</summary>
         public static TwitterResponse<TwitterStatus> Show(OAuthTokens tokens, decimal id)
         {
-            return TwitterStore.Call<TwitterStatus>(tokens, null, (store, me) => store.Answer(store.Statuses.FirstOrDefault(p => p.Id == id)));
+            return TwitterStore.Call(tokens, (store, me) => store.Answer(store.Statuses.FirstOrDefault(p => p.Id == id)));
         }
 
         /// <summary>Deletes one of the account's own statuses and answers it; another's answers Unauthorized.</summary>
         public static TwitterResponse<TwitterStatus> Delete(OAuthTokens tokens, decimal id)
         {
-            return TwitterStore.Call<TwitterStatus>(tokens, null, (store, me) =>
+            return TwitterStore.Call(tokens, (store, me) =>
             {
                 PostRecord post = store.Statuses.FirstOrDefault(p => p.Id == id);
                 if (post != null && post.UserId != me.Id)

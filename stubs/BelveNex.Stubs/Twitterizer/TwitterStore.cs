@@ -70,13 +70,13 @@ namespace Twitterizer
         }
 
         /// <summary>Runs a call as the account the tokens name; an unknown token answers Unauthorized.</summary>
-        internal static TwitterResponse<T> Call<T>(OAuthTokens tokens, T empty, Func<TwitterStore, UserRecord, TwitterResponse<T>> call)
+        internal static TwitterResponse<T> Call<T>(OAuthTokens tokens, Func<TwitterStore, UserRecord, TwitterResponse<T>> call)
         {
             TwitterStore store = File.Exists(FilePath)
                 ? new JavaScriptSerializer().Deserialize<TwitterStore>(File.ReadAllText(FilePath))
                 : new TwitterStore();
             UserRecord me = store.Users.FirstOrDefault(u => !string.IsNullOrEmpty(u.AccessToken) && u.AccessToken == tokens.AccessToken);
-            return me == null ? Answer(RequestResult.Unauthorized, empty) : call(store, me);
+            return me == null ? Answer(RequestResult.Unauthorized, default(T)) : call(store, me);
         }
 
         /// <summary>A call's answer; a failed call answers no object, as the service's client does.</summary>

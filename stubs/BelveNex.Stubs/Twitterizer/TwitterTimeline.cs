@@ -16,11 +16,11 @@ namespace Twitterizer
         /// <summary>The statuses of the user the options name, else the account's own; FileNotFound for an unknown user.</summary>
         public static TwitterResponse<TwitterStatusCollection> UserTimeline(OAuthTokens tokens, UserTimelineOptions options)
         {
-            return TwitterStore.Call(tokens, new TwitterStatusCollection(), (store, me) =>
+            return TwitterStore.Call(tokens, (store, me) =>
             {
                 UserRecord whose = store.Whose(me, options.UserId, options.ScreenName);
                 if (whose == null)
-                    return TwitterStore.Answer(RequestResult.FileNotFound, new TwitterStatusCollection());
+                    return TwitterStore.Answer<TwitterStatusCollection>(RequestResult.FileNotFound, null);
                 return store.Timeline(store.Statuses.Where(p => p.UserId == whose.Id), options);
             });
         }
@@ -28,14 +28,14 @@ namespace Twitterizer
         /// <summary>The statuses of the account and of the users it follows.</summary>
         public static TwitterResponse<TwitterStatusCollection> HomeTimeline(OAuthTokens tokens, TimelineOptions options)
         {
-            return TwitterStore.Call(tokens, new TwitterStatusCollection(), (store, me) => store.Timeline(store.Statuses.Where(p => p.UserId == me.Id
+            return TwitterStore.Call(tokens, (store, me) => store.Timeline(store.Statuses.Where(p => p.UserId == me.Id
                 || store.Friendships.Any(f => f.FollowerId == me.Id && f.FriendId == p.UserId)), options));
         }
 
         /// <summary>The statuses that name @screen_name of the account.</summary>
         public static TwitterResponse<TwitterStatusCollection> Mentions(OAuthTokens tokens, TimelineOptions options)
         {
-            return TwitterStore.Call(tokens, new TwitterStatusCollection(), (store, me) => store.Timeline(store.Statuses.Where(p =>
+            return TwitterStore.Call(tokens, (store, me) => store.Timeline(store.Statuses.Where(p =>
                 Regex.IsMatch(p.Text ?? string.Empty, "@" + Regex.Escape(me.ScreenName ?? string.Empty) + @"\b", RegexOptions.IgnoreCase)), options));
         }
     }

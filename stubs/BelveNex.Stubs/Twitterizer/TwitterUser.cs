@@ -43,7 +43,7 @@ namespace Twitterizer
         /// <summary>The users with the IDs, each with its newest status; unknown IDs are left out; over 100 IDs is a bad request.</summary>
         public static TwitterResponse<TwitterUserCollection> Lookup(OAuthTokens tokens, LookupUsersOptions options)
         {
-            return TwitterStore.Call(tokens, new TwitterUserCollection(), (store, me) => TwitterStore.Answer(options.UserIds.Count > 100 ? RequestResult.BadRequest : RequestResult.Success,
+            return TwitterStore.Call(tokens, (store, me) => TwitterStore.Answer(options.UserIds.Count > 100 ? RequestResult.BadRequest : RequestResult.Success,
                 TwitterStore.Fill<TwitterUserCollection, TwitterUser>(options.UserIds.Select(store.Find).Where(u => u != null).Select(u => store.ToUser(u, true)))));
         }
     }
