@@ -22,7 +22,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
         /// The classes below mirror the JSON search response for JavaScriptSerializer; property
         /// names must match the JSON keys, so they stay lower_case.
         /// </summary>
-        public class SearcyQueryRslt
+        public class SearchQueryResult
         {
             private status[] statusesField;
             public status[] statuses
@@ -232,7 +232,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
                     var js = new JavaScriptSerializer();
                     if (response.Result == RequestResult.Success && !string.IsNullOrEmpty(response.Content))
                     {
-                        var rslt = js.Deserialize<SearcyQueryRslt>(response.Content);
+                        var rslt = js.Deserialize<SearchQueryResult>(response.Content);
 
                         Progress = 60;
 
