@@ -82,7 +82,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook
             accountinfo.PlaceID = sbinder.PlaceID;
 
 
-            accountinfo.bUserFriendName = sbinder.bUseFriendName;
+            accountinfo.bUseFriendName = sbinder.bUseFriendName;
             accountinfo.SpecificUser = sbinder.SpecificUser;
 
             accountinfo.Since = sbinder.Since;

@@ -37,7 +37,7 @@ namespace BelveNex.Plugins.Network.Constructs
         public string Longitude { get; set; }
         public string Distance { get; set; }
         public string PlaceID { get; set; }
-        public bool bUserFriendName { get; set; }
+        public bool bUseFriendName { get; set; }
         public string SpecificUser { get; set; }
         public string Since { get; set; }
         public string Until { get; set; }

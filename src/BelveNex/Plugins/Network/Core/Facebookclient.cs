@@ -66,7 +66,7 @@ namespace BelveNex.Plugins.Network.Core
         {
             FacebookClient client = Connect(args, runtime);
             IEnumerable<JsonObject> rows;
-            if (args.SearchType == SearchTypes.SearchTypeUserId && args.bUserFriendName)
+            if (args.SearchType == SearchTypes.SearchTypeUserId && args.bUseFriendName)
             {
                 rows = Data(Call(() => client.Get("me/friends")))
                     .Where(f => string.Equals(Convert.ToString(f["name"]), (args.SpecificUser ?? string.Empty).Trim(), StringComparison.OrdinalIgnoreCase));
