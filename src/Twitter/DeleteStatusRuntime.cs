@@ -15,7 +15,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
     public class DeleteStatusRuntime : TwitterRuntime {
         protected override void ExecuteStep(ExecuteArgs args) 
         {
-            var binder = ((RuntimeEventArgs)args).Binder as DeleteStatusBinder;
+            var binder = args.Binder as DeleteStatusBinder;
             string id;
             if (!string.IsNullOrWhiteSpace(binder.Id))
             {

@@ -16,7 +16,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
     {
         protected override void ExecuteStep(ExecuteArgs args)
         {
-            var binder = ((RuntimeEventArgs)args).Binder as FollowUserBinder;
+            var binder = args.Binder as FollowUserBinder;
 
             var user = binder.RUser;
             Log(R.ActivityRunningTwitterFollowUser, user);

@@ -12,7 +12,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
     {
         protected override void ExecuteStep(ExecuteArgs args) 
         {
-            var binder = ((RuntimeEventArgs)args).Binder as GetDirectMessagesBinder;
+            var binder = args.Binder as GetDirectMessagesBinder;
             var userDataset = binder.RDataset;
             var type = binder.MessageType;
 

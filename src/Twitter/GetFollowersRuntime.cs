@@ -14,7 +14,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
     {
         protected override void ExecuteStep(ExecuteArgs args) 
         {
-            var binder = ((RuntimeEventArgs)args).Binder as GetFollowersBinder;
+            var binder = args.Binder as GetFollowersBinder;
             var userDataset = binder.RDataset;
 
             Progress = 30;

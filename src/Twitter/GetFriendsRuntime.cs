@@ -14,7 +14,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
     {
         protected override void ExecuteStep(ExecuteArgs args) 
         {
-            var binder = ((RuntimeEventArgs)args).Binder as GetFriendsBinder;
+            var binder = args.Binder as GetFriendsBinder;
             var userDataset = binder.RDataset;
 
             Progress = 30;

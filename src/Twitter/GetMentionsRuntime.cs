@@ -13,7 +13,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
     {
         protected override void ExecuteStep(ExecuteArgs args) 
         {
-            var binder = ((RuntimeEventArgs)args).Binder as GetMentionsBinder;
+            var binder = args.Binder as GetMentionsBinder;
             var statusDataset = binder.RDataset;
 
             Progress = 30;
