@@ -23,7 +23,6 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook
 
             var tok = new TokenValidity();
             FBConstruct userInput;
-            AmlParam parameters;
 
             DataSet dataSet = null;
 
@@ -54,7 +53,6 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook
             }
             else
             {
-                parameters = args.Parameters;
                 userInput = new FBConstruct();
 
                 userInput.UserEmail = binder.RFilter(binder.UserEmail, "UserEmail");

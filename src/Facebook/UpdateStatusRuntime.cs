@@ -56,7 +56,6 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook
             }
             else //Provider is information in the actvity
             {
-                AmlParam _param = args.Parameters;
                 accountinfo = new FBConstruct();
 
                 accountinfo.UserEmail = ubinder.UserEmail;

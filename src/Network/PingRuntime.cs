@@ -22,11 +22,9 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Network
             AmlParam param = args.Parameters;
             string Hostname = param.GetString("HOST");
             int timeoutValue = param.GetInt("TIMEOUT", 10);
-            string valueFromIniFile = timeoutValue.ToString();
             Measure dataType;
             if (param.Has("MEASURE")) dataType = param.GetEnum<Measure>("MEASURE", Measure.Seconds);
             else dataType = Measure.Seconds;
-            string retrievedValue = param.GetInt("TIMEOUT", 10).ToString();
             // Resets to 10 so the unit conversion below starts from the default whenever TIMEOUT
             // is not given.
             timeoutValue = 10;

@@ -185,7 +185,6 @@ namespace BelveNex.Plugins.Network.Runtime
             // reset OAuthRslt to null, so LoadCompleted only sees a result for the callback page
             // itself.
             FacebookOAuthResult oauthResult;
-            var uri = e.Uri;
             if (construct._fbClient.TryParseOAuthCallbackUrl(e.Uri, out oauthResult))
             {
                 construct.OAuthRslt = oauthResult;
