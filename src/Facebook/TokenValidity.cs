@@ -50,8 +50,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook
             #region Test the Token Validity
             // A token just obtained from the login window is also checked here, so a fresh login
             // still costs one "me" request.
-            FacebookErrors err = TestTokenRenew(args, strToken, context);
-            return err;
+            return TestTokenRenew(args, strToken, context);
             #endregion
         }
 

@@ -26,18 +26,14 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Http
             ClearBinder binder = args.Binder as ClearBinder;
             string sessionName = args.SessionName;
 
-            bool remove = binder.RemovePersist;
-
             this.Progress = 30;
 
-            if (remove)
+            if (binder.RemovePersist)
             {
                 //Remove Token
                 try
                 {
-                    HttpConstruct httpConstruct = null;
-
-                    httpConstruct = (HttpConstruct)this.GetSession(sessionName);
+                    HttpConstruct httpConstruct = (HttpConstruct)this.GetSession(sessionName);
 
                     // Only sessions that persisted their token and have a non-blank Guid have a
                     // file to delete; the Guid becomes the file name.

@@ -36,9 +36,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Http
 
             if (construct.AuthenticationType == AuthenticationType.OAuth20WebApp)
             {
-                BelveNex.Plugins.Network.Http.HttpClient client = null;
-
-                client = new BelveNex.Plugins.Network.Http.HttpClient(construct);
+                BelveNex.Plugins.Network.Http.HttpClient client = new BelveNex.Plugins.Network.Http.HttpClient(construct);
 
                 // Client setup runs the sign-in and goes through ThreadExecution so it runs under
                 // this activity.

@@ -48,7 +48,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
 
                 var tokens = CreateOAuthTokens(binder);
 
-                var response = new Twitterizer.TwitterResponse<Twitterizer.TwitterDirectMessageCollection>();
+                Twitterizer.TwitterResponse<Twitterizer.TwitterDirectMessageCollection> response;
 
                 // Sent returns messages sent by the account; any other type reads received
                 // messages with the same options.
@@ -80,9 +80,8 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
                 CreateDirectMessageCollectionDataset(userDataset, response);
                 
                 // No StatusId or User is set, so only Unauthorized produces an error here.
-                var arg = new ErrorArgs();
                 //check to see if the user was not authorized
-                GetException(response.Result, arg);
+                GetException(response.Result, new ErrorArgs());
             }
             catch (BelveNexException){throw;}
             catch (Exception ex) {

@@ -76,9 +76,8 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
                 }
 
                 // No StatusId or User is set, so only Unauthorized produces an error.
-                var arg = new ErrorArgs();
                 //check to see if the user was not authorized
-                GetException(response.Result, arg);
+                GetException(response.Result, new ErrorArgs());
                 
             }
             catch (BelveNexException){throw;}

@@ -24,17 +24,15 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
         protected override void ExecuteStep(ExecuteArgs args)
         {
             var binder = (GetStatusBinder)args.Binder;
-            string id, logMessage;
+            string id;
             if (!string.IsNullOrWhiteSpace(binder.Id))
             {
                 id = binder.Id;
-                logMessage = R.ActivityRunningTwitterGetStatusById;
-                Log(logMessage, id);    
+                Log(R.ActivityRunningTwitterGetStatusById, id);    
             }
             else
             {
-                logMessage = R.ActivityRunningTwitterGetStatus;
-                Log(logMessage);    
+                Log(R.ActivityRunningTwitterGetStatus);    
                 id = string.Empty;
             }
             var rVariable = binder.RVariable;

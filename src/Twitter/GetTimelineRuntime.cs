@@ -63,7 +63,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
                 }
 
                 var tokens = CreateOAuthTokens(binder);
-                TwitterResponse<TwitterStatusCollection> timelineResponse = new TwitterResponse<TwitterStatusCollection>();
+                TwitterResponse<TwitterStatusCollection> timelineResponse;
                 if (type == TimelineType.Mine)
                 {
                     var userTimeline = new UserTimelineOptions();
@@ -115,10 +115,9 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
                     }
                     Log(R.ActivityResultEmpty);
                 }
-                var args_err = new ErrorArgs();
                 // timelineResponse is dereferenced here without a null check; GetException turns a
                 // non-success Result into the reported error.
-                GetException(timelineResponse.Result, args_err);
+                GetException(timelineResponse.Result, new ErrorArgs());
             }
             catch (BelveNexException)
             {

@@ -265,8 +265,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Twitter
                 }
                 catch
                 {
-                    var args_err = new ErrorArgs();
-                    GetException(response.Result, args_err);
+                    GetException(response.Result, new ErrorArgs());
                     throw;
                 }
                 // A failed search (a refused token) skips both branches above; its result goes to

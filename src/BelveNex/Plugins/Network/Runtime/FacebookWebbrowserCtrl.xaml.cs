@@ -264,11 +264,8 @@ namespace BelveNex.Plugins.Network.Runtime
                     }
                 }
 
-                // initialize format 
-                string token_encrypt = string.Empty;
-
                 // save encrypted user token into a file
-                token_encrypt = context.Encrypt(construct.OAuthRslt.AccessToken);
+                string token_encrypt = context.Encrypt(construct.OAuthRslt.AccessToken);
 
                 if (System.IO.File.Exists(FacebookSystemProperties.UserAcctFilePath()))
                 {
