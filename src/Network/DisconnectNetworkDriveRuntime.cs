@@ -6,6 +6,7 @@ using BelveNex.Plugins.Network.Binders.Network;
 using BelveNex.Plugins.Network.Core;
 using BelveNex.Plugins.Network.Constructs;
 using BelveNex.Resources.Plugins.Network;
+using BelveNex.Stubs.Windows;
 
 namespace BelveNex.Plugins.Network.Runtime.Activities.Network
 {
@@ -42,19 +43,19 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Network
                         break;
                     case 50:
                         throw new ActivityException(MapDriveErrors.ActionNotSupported, R.ErrorActionNotSupported);                        
-                    case 53:
+                    case Mpr.ERROR_BAD_NETPATH:
                         throw new ActivityException(MapDriveErrors.CouldNotConnectNetDrive, R.ErrorCouldNotConnectNetDrive);
-                    case 85:
+                    case Mpr.ERROR_ALREADY_ASSIGNED:
                         throw new ActivityException(MapDriveErrors.AssignedDrive, R.ErrorAssignedDrive);
                     case 66:
                         throw new ActivityException(MapDriveErrors.DeviceNetworkMissMatch, R.ErrorDeviceNetworkMissMatch);
-                    case 1200:
+                    case Mpr.ERROR_BAD_DEVICE:
                         throw new ActivityException(MapDriveErrors.InvalidLocalDevice, R.ErrorInvalidLocalDevice);
                     case 55:
                         throw new ActivityException(MapDriveErrors.InvalidNetworkDevice, R.ErrorInvalidNetworkDevice);
                     case 54:
                         throw new ActivityException(MapDriveErrors.NetworkBusy, R.ErrorNetworkBusy);
-                    case 86:
+                    case Mpr.ERROR_INVALID_PASSWORD:
                         throw new ActivityException(MapDriveErrors.InvalidPassword, R.ErrorInvalidPassword);                    
                     case 1222:
                         throw new ActivityException(MapDriveErrors.NoNetwork, R.ErrorNoNetwork);       
@@ -62,7 +63,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Network
                         throw new ActivityException(MapDriveErrors.NetworkDriveNotConnected, R.ErrorNetworkDriveNotConnected);
                     // This code appears only here; the map step instead lists 1326 as a logon
                     // failure.
-                    case 2250:
+                    case Mpr.ERROR_NOT_CONNECTED:
                         throw new ActivityException(MapDriveErrors.NetworkDriveDoesNotExist, R.ErrorNetworkDriveDoesNotExist);
                     default:
                         throw new ActivityException(MapDriveErrors.NetworkDriveDisconnectFailure, R.ErrorNetworkDriveDisconnectFailure);

@@ -6,6 +6,7 @@ using BelveNex.Plugins.Network.Binders.Network;
 using BelveNex.Plugins.Network.Core;
 using BelveNex.Plugins.Network.Constructs;
 using BelveNex.Resources.Plugins.Network;
+using BelveNex.Stubs.Windows;
 
 namespace BelveNex.Plugins.Network.Runtime.Activities.Network
 {
@@ -44,25 +45,25 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Network
                     }
                 case 50:
                     throw new ActivityException(MapDriveErrors.ActionNotSupported, R.ErrorActionNotSupported);
-                case 53:
+                case Mpr.ERROR_BAD_NETPATH:
                     throw new ActivityException(MapDriveErrors.CouldNotConnectNetDrive, R.ErrorCouldNotConnectNetDrive);
-                case 85:
+                case Mpr.ERROR_ALREADY_ASSIGNED:
                     throw new ActivityException(MapDriveErrors.AssignedDrive, R.ErrorAssignedDrive);
                 case 66:
                     throw new ActivityException(MapDriveErrors.DeviceNetworkMissMatch, R.ErrorDeviceNetworkMissMatch);
-                case 1200:
+                case Mpr.ERROR_BAD_DEVICE:
                     throw new ActivityException(MapDriveErrors.InvalidLocalDevice, R.ErrorInvalidLocalDevice);
                 case 55:
                     throw new ActivityException(MapDriveErrors.InvalidNetworkDevice, R.ErrorInvalidNetworkDevice);
                 case 54:
                     throw new ActivityException(MapDriveErrors.NetworkBusy, R.ErrorNetworkBusy);
-                case 86:
+                case Mpr.ERROR_INVALID_PASSWORD:
                     throw new ActivityException(MapDriveErrors.InvalidPassword, R.ErrorInvalidPassword);
                 case 1222:
                     throw new ActivityException(MapDriveErrors.NoNetwork, R.ErrorNoNetwork);
                 case 1203:
                     throw new ActivityException(MapDriveErrors.NetworkDriveNotConnected, R.ErrorNetworkDriveNotConnected);
-                case 1326:
+                case Mpr.ERROR_LOGON_FAILURE:
                     throw new ActivityException(MapDriveErrors.NetworkDriveLogonFailure, R.ErrorNetworkDriveLogonFailure);
                 default:
                     throw new ActivityException(MapDriveErrors.NetworkDriveConnectionFailure, R.ErrorNetworkDriveConnectionFailure);
