@@ -21,7 +21,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook
 
             var client = new Facebookclient();
 
-            var tok = new TokenValidity();
+            var tokencontrol = new TokenValidity();
             FBConstruct userInput;
 
             DataSet dataSet = null;
@@ -72,7 +72,7 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook
 
             // The token has to be valid before the analytics call; any result other than NoError stops
             // the step with that error code and its label.
-            FacebookErrors ret = tok.DealWithAccessToken(userInput, this);
+            FacebookErrors ret = tokencontrol.DealWithAccessToken(userInput, this);
 
             if (ret != FacebookErrors.NoError)
             {

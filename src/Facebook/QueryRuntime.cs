@@ -18,8 +18,8 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook
         protected override void ExecuteStep(ExecuteArgs args)
         {
             var binder = args.Binder as QueryBinder;
-            var q = new Facebookclient();
-            var tv = new TokenValidity();
+            var client = new Facebookclient();
+            var tokencontrol = new TokenValidity();
             DataSet ds = null;
             FBConstruct fb = null;
 
@@ -71,14 +71,14 @@ namespace BelveNex.Plugins.Network.Runtime.Activities.Facebook
 
             Progress = 30;
 
-            var err = tv.DealWithAccessToken(fb, this);
+            var err = tokencontrol.DealWithAccessToken(fb, this);
             if (err != BelveNex.Plugins.Network.Actions.FacebookErrors.NoError)
             {
                 throw new ActivityException(err, err.GetLabel());
             }
             // The query runs only after the token check returns NoError; any other result is
             // thrown with its label.
-            q.Query(fb, this, out ds);
+            client.Query(fb, this, out ds);
 
             Progress = 60;
 
